@@ -1,0 +1,74 @@
+using System;
+using System.Web;
+using System.Web.Profile;
+using System.Web.SessionState;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using DRAVORA;
+using CYREREL_Common;
+using MITAVIA;
+using DravaLor;
+using ZenraTro;
+
+public class CYREREL_Admin_Instrument_Instrument_Insert : System.Web.UI.Page, IRequiresSessionState
+{
+    protected CYREREL_Admin_config_Header Header;
+    protected TextBox txtname;
+    protected RequiredFieldValidator rfvname;
+    protected CheckBox ckuse;
+    protected TextBox txtsort;
+    protected RequiredFieldValidator RequiredFieldValidator5;
+    protected TextBox txtday;
+    protected RequiredFieldValidator RequiredFieldValidator6;
+    protected Button BtnSubmit;
+
+    #region 预编译控制器
+    new protected DefaultProfile Profile
+    {
+        get
+        { return ((DefaultProfile)(HttpContext.Current.Profile)); }
+    }
+    new protected HttpApplication ApplicationInstance
+    {
+        get
+        { return HttpContext.Current.ApplicationInstance; }
+    }
+    #endregion
+    protected void Page_Load(object sender, EventArgs e)
+    {
+
+    }
+    protected void submit_click(object sender, EventArgs e)
+    {
+        string name = this.txtname.Text;
+        bool use = this.ckuse.Checked;
+        string sort = this.txtsort.Text;
+        string cdate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        string udate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        string staedate = this.txtday.Text;
+
+        N25175_Instrument_BLL n25175_bll = new N25175_Instrument_BLL();
+        ZenraTro.N25175_Instrument_Model model = new ZenraTro.N25175_Instrument_Model();
+        model.i_id = System.Guid.NewGuid();
+        model.i_name = name;
+        model.i_use = use;
+        model.i_sort = int.Parse(sort);
+        model.i_cdate = Convert.ToDateTime(cdate);
+        model.i_udate = Convert.ToDateTime(udate);
+        model.i_staedate = int.Parse(staedate);
+        if (n25175_bll.Add(model))
+        {
+            CYREREL_Common.MessageBox.ShowAndRedirect(this, "保存成功", "/CYREREL/Admin/Instrument/Instrument_List.aspx");
+        }
+        else
+        {
+            CYREREL_Common.MessageBox.Show(this,"错误！保存失败");
+        }
+    }
+
+
+
+    
+}
