@@ -6,7 +6,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-public partial class MAA_Admin_config_Header : System.Web.UI.UserControl
+public partial class CYREREL_Admin_config_Header : System.Web.UI.UserControl
 {
     /// <summary>
     /// Empty until Page_Load runs.

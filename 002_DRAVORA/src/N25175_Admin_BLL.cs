@@ -27,7 +27,7 @@ namespace DRAVORA
         /// <summary>
         /// Page the login checks send the browser to when no admin is signed in.
         /// </summary>
-        private static readonly string backUrl = "~/CYREREL/login/SysLogin.aspx";
+        private static readonly string backUrl = "~/CYREREL/Admin/AdminLogin.aspx";
 
 		/// <summary>
 		/// 取得SqlParameter
@@ -252,6 +252,31 @@ namespace DRAVORA
 			// The DAL's row is mapped directly; when no row is returned the result is null, which
 			// callers take as a failed login.
 			return DataRowToModel(this.service.Login(username, password));
+		}
+
+		/// <summary>
+		/// 账号是否已存在
+		/// </summary>
+		/// <param name="user">账号</param>
+		/// <returns></returns>
+		public bool isExistUser(string user)
+		{
+			return isExist(N25175_Admin_DAL.a_user, user);
+		}
+		/// <summary>
+		/// 修改管理员密码(保存加密后的密码，与注册时相同)
+		/// </summary>
+		/// <param name="user">账号</param>
+		/// <param name="pass">新密码</param>
+		/// <returns>没有该账号或保存失败返回false</returns>
+		public bool UpdateUserOfPass(string user, string pass)
+		{
+			DataTable dt = service.GetWhereData(string.Format("{0}=@{0}", N25175_Admin_DAL.a_user), service.GetParam(N25175_Admin_DAL.a_user, user));
+			if (dt.Rows.Count != 1) return false;
+			N25175_Admin_Model model = DataRowToModel(dt.Rows[0]);
+			model.a_pass = EncryptString.Encrypt(pass, EncryptString.passKey);
+			model.a_udate = DateTime.Now;
+			return Update(model);
 		}
 
         #region 检查是否登陆过

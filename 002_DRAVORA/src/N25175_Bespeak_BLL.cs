@@ -300,7 +300,7 @@ namespace DRAVORA
 						if (isstestate)
 						{
 							//目标天用户预约的时长
-							int currentDayBespeakMinute = GetUserCurrentDayBespeakMinuteCount(uid, DateTime.Now, tran);
+							int currentDayBespeakMinute = GetUserCurrentDayBespeakMinuteCount(uid, timeCurrent, tran);
 							//当前预约时长
 							int usebesTime = 0;
 							TimeSpan curBespeakTimeSpan = timeEnd - timeStart;
@@ -426,9 +426,7 @@ namespace DRAVORA
 						{
 							tran.Rollback();
 							N25175_Instrument_BLL instruBLL = new N25175_Instrument_BLL();
-							// The instrument model here is created empty, so i_name in the message
-							// is whatever the default value of a new model is.
-							N25175_Instrument_Model instrModel = new N25175_Instrument_Model();
+							N25175_Instrument_Model instrModel = instruBLL.GetModel(iid);
 							return string.Format("错误：本周 {0} 没有剩余的预约次数了", instrModel.i_name);
 						}
 						//检查用户是否能预约该仪器

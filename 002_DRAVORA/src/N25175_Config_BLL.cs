@@ -120,10 +120,10 @@ namespace DRAVORA
 		/// <returns></returns>
 		public int Delete(params string[] keys)
 		{
-			// Deletion parses keys as Guid although GetModel uses an int cg_id, so a numeric key
-			// string throws FormatException here.
+			// Keys are the int cg_id, as GetModel uses; a non-numeric key string throws
+			// FormatException here.
 			if (keys.Length == 1)
-				return service.DeleteItem(new Guid(keys[0])) ? 1 : 0;
+				return service.DeleteItem(int.Parse(keys[0])) ? 1 : 0;
 			else
 				return service.DeleteList(keys);
 		}

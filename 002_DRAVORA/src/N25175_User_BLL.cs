@@ -6,7 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Transactions;
 using DravaLor;
-using MAA_Common;
+using CYREREL_Common;
 
 
 namespace DRAVORA

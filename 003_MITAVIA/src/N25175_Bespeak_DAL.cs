@@ -261,6 +261,10 @@ namespace MITAVIA
         }
 
         /// <summary>
+        /// 功能描述：新增一条记录(不使用事务)
+        /// </summary>
+        public bool Add(N25175_Bespeak_Model model) { return Add(model, null); }
+        /// <summary>
         /// 将实体类中的属性值添加到数据表中。
         /// </summary>
         /// <param name="model">业务实体类</param>
@@ -320,6 +324,10 @@ namespace MITAVIA
             return false;
         }
 
+        /// <summary>
+        /// 功能描述：修改一条记录(不使用事务)
+        /// </summary>
+        public bool Update(N25175_Bespeak_Model model) { return Update(model, null); }
         /// <summary>
         /// 将实体类中的属性值用于修改数据表中对应行的数据。
         /// </summary>

@@ -7,7 +7,7 @@ namespace MITAVIA
     using System.Text;
     using DravaLor;
     using System.Linq;
-    using MAA_Common;
+    using CYREREL_Common;
     /// <summary>
     ///
     /// N25175_Config
@@ -66,6 +66,10 @@ namespace MITAVIA
             return param;
         }
         /// <summary>
+        /// 功能描述：新增一条记录(不使用事务)
+        /// </summary>
+        public bool Add(N25175_Config_Model model) { return Add(model, null); }
+        /// <summary>
         /// 增加
         /// </summary>
         public bool Add(N25175_Config_Model model, SqlTransaction tran)
@@ -109,6 +113,10 @@ namespace MITAVIA
                 return false;
         }
         /// <summary>
+        /// 功能描述：修改一条记录(不使用事务)
+        /// </summary>
+        public bool Update(N25175_Config_Model model) { return Update(model, null); }
+        /// <summary>
         /// 更新
         /// </summary>
         public bool Update(N25175_Config_Model model, SqlTransaction tran)
@@ -148,7 +156,7 @@ namespace MITAVIA
         /// <summary>
         /// 依照编号，删除单行数据
         /// </summary>
-        public bool DeleteItem(Guid key)
+        public bool DeleteItem(int key)
         {
             // Without a transaction each delete commits on its own.
             return DeleteItem(key, null);
@@ -159,7 +167,7 @@ namespace MITAVIA
         /// <param name="key"></param>
         /// <param name="tran"></param>
         /// <returns></returns>
-        public bool DeleteItem(Guid key, SqlTransaction tran)
+        public bool DeleteItem(int key, SqlTransaction tran)
         {
             StringBuilder strSql=new StringBuilder();
             strSql.Append(string.Format("delete from {0} ",TableName));
@@ -203,9 +211,9 @@ namespace MITAVIA
                 {
                     foreach (string k in keys)
                     {
-                        // new Guid throws FormatException on a malformed key, which triggers the
+                        // int.Parse throws FormatException on a malformed key, which triggers the
                         // rollback.
-                        if (DeleteItem(new Guid(k), tran))
+                        if (DeleteItem(int.Parse(k), tran))
                             count++;
                     }
                     tran.Commit();

@@ -7,7 +7,7 @@ namespace MITAVIA
     using System.Text;
     using DravaLor;
     using System.Linq;
-    using MAA_Common;
+    using CYREREL_Common;
     /// <summary>
     ///
     /// N25175_Instrument
@@ -43,7 +43,7 @@ namespace MITAVIA
             param.Value = value;
             return param;
         }
-        private SqlParameter i_nameParam(object value)
+        public static SqlParameter i_nameParam(object value)
         {
             SqlParameter param = new SqlParameter("@i_name", SqlDbType.NVarChar,50);
             param.SourceColumn = i_name;
@@ -95,6 +95,10 @@ namespace MITAVIA
             return param;
         }
         /// <summary>
+        /// 功能描述：新增一条记录(不使用事务)
+        /// </summary>
+        public bool Add(N25175_Instrument_Model model) { return Add(model, null); }
+        /// <summary>
         /// 增加
         /// </summary>
         public bool Add(N25175_Instrument_Model model, SqlTransaction tran)
@@ -138,6 +142,10 @@ namespace MITAVIA
             else
                 return false;
         }
+        /// <summary>
+        /// 功能描述：修改一条记录(不使用事务)
+        /// </summary>
+        public bool Update(N25175_Instrument_Model model) { return Update(model, null); }
         /// <summary>
         /// 更新
         /// </summary>

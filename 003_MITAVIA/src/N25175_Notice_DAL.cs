@@ -59,7 +59,7 @@ namespace MITAVIA
             return param;
         }
         // 构造：标题:n_title
-        private SqlParameter n_titleParam(object value)
+        public static SqlParameter n_titleParam(object value)
         {
             SqlParameter param = new SqlParameter("@n_title", SqlDbType.NVarChar, 100);
             param.SourceColumn = "n_title";
@@ -128,6 +128,10 @@ namespace MITAVIA
 
          #region Finish 数据操作方法  新增记录  Add 
         /// <summary>
+        /// 功能描述：新增一条记录(不使用事务)
+        /// </summary>
+        public bool Add(N25175_Notice_Model model) { return Add(model, null); }
+        /// <summary>
         /// 功能描述：新增N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的一条记录
         /// </summary>
         /// <param name="model">传入N25175_Notice_Model实体</param>
@@ -171,6 +175,10 @@ namespace MITAVIA
         #endregion
         #region Finish 数据操作方法   修改记录  Update
 
+        /// <summary>
+        /// 功能描述：修改一条记录(不使用事务)
+        /// </summary>
+        public bool Update(N25175_Notice_Model model) { return Update(model, null); }
         /// <summary>
         /// 功能描述：修改N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的一条记录
         /// </summary>

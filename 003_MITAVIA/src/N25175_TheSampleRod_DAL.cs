@@ -142,6 +142,10 @@ namespace MITAVIA
 
         #region 增改删
         /// <summary>
+        /// 功能描述：新增一条记录(不使用事务)
+        /// </summary>
+        public bool Add(ZenraTro.N25175_TheSampleRod_Model model) { return Add(model, null); }
+        /// <summary>
         /// 增加一条新内容
         /// </summary>
         public bool Add(ZenraTro.N25175_TheSampleRod_Model model, SqlTransaction tran)
@@ -189,6 +193,10 @@ t_udateParam(model.t_udate==DateTime.MinValue?Convert.DBNull:(DateTime?)model.t_
                 return false;
             }
         }
+        /// <summary>
+        /// 功能描述：修改一条记录(不使用事务)
+        /// </summary>
+        public bool Update(ZenraTro.N25175_TheSampleRod_Model model) { return Update(model, null); }
         /// <summary>
         /// 更新一条数据
         /// </summary>

@@ -31,9 +31,9 @@ namespace MITAVIA
             if (u_id == columnName)
                 param = this.u_idParam(value);
             else if (u_name == columnName)
-                param = this.u_nameParam(value);
+                param = u_nameParam(value);
             else if (u_user == columnName)
-                param = this.u_userParam(value);
+                param = u_userParam(value);
             else if (u_pass == columnName)
                 param = this.u_passParam(value);
             else if (u_index == columnName)
@@ -61,14 +61,14 @@ namespace MITAVIA
             param.Value = value;
             return param;
         }
-        private SqlParameter u_nameParam(object value)
+        public static SqlParameter u_nameParam(object value)
         {
             SqlParameter param = new SqlParameter("@u_name", SqlDbType.NVarChar, 50);
             param.SourceColumn = "u_name";
             param.Value = value;
             return param;
         }
-        private SqlParameter u_userParam(object value)
+        public static SqlParameter u_userParam(object value)
         {
             SqlParameter param = new SqlParameter("@u_user", SqlDbType.NVarChar, 50);
             param.SourceColumn = "u_user";
@@ -129,6 +129,10 @@ namespace MITAVIA
         #region PublicMethod
         #region Add,Update,Delete
         /// <summary>
+        /// 功能描述：新增一条记录(不使用事务)
+        /// </summary>
+        public bool Add(ZenraTro.N25175_User_Model model) { return Add(model, null); }
+        /// <summary>
         /// add one record
         /// </summary>
         /// <param name="model"></param>
@@ -151,8 +155,8 @@ namespace MITAVIA
             strSql.Append(") ");
             SqlParameter[] param = new SqlParameter[]{
             this.u_idParam(model.u_id==Guid.Empty?DBNull.Value:((object)model.u_id)),
-            this.u_nameParam(model.u_name),
-            this.u_userParam(model.u_user),
+            u_nameParam(model.u_name),
+            u_userParam(model.u_user),
             this.u_passParam(EncryptString.Encrypt(model.u_pass, EncryptString.passKey)),
             this.u_isloginParam(model.u_islogin),
             this.u_noteParam(model.u_note),
@@ -173,6 +177,10 @@ namespace MITAVIA
         }
 
         /// <summary>
+        /// 功能描述：修改一条记录(不使用事务)
+        /// </summary>
+        public bool Update(ZenraTro.N25175_User_Model model) { return Update(model, null); }
+        /// <summary>
         /// Update one record
         /// </summary>
         /// <param name="model"></param>
@@ -191,8 +199,8 @@ namespace MITAVIA
             strSql.Append(" where u_id=@u_id  ");
             SqlParameter[] param = new SqlParameter[]{
             this.u_idParam(model.u_id==Guid.Empty?DBNull.Value:((object)model.u_id)),
-            this.u_nameParam(model.u_name),
-            this.u_userParam(model.u_user),
+            u_nameParam(model.u_name),
+            u_userParam(model.u_user),
             this.u_passParam(model.u_pass),
             this.u_isloginParam(model.u_islogin),
             this.u_noteParam(model.u_note),

@@ -110,7 +110,7 @@ public class CYREREL_Admin_Notice_Notice_List : System.Web.UI.Page
 
         // recordCount comes back through ref as the total match count, which the pager needs to
         // work out the page count.
-        DataTable dt = _bll.PageingQuery(pageIndex, pageSize, query, ref recordCount);
+        DataTable dt = _bll.PageingQuery(pageIndex, pageSize, query, out recordCount);
        
 
         rpt_type.DataSource = dt;
@@ -169,7 +169,7 @@ public class CYREREL_Admin_Notice_Notice_List : System.Web.UI.Page
         {
             query.AddParam(
                 N25175_Notice_DAL.n_titleParam(
-                    Request["n_title"].ToString().Trim()), OperType.like
+                    Request["n_title"].ToString().Trim()), OperType.Contains
                     );
         }
     }

@@ -144,7 +144,7 @@ public class CYREREL_Admin_Instrument_Instrument_List : System.Web.UI.Page, IReq
     {
         if (Request["i_name"] != null && Request["i_name"].ToString().Trim() != string.Empty)
         {
-            query.AddParam(N25175_Instrument_DAL.i_nameParam(Request["i_name"].ToString().Trim()),OperType.like);
+            query.AddParam(N25175_Instrument_DAL.i_nameParam(Request["i_name"].ToString().Trim()),OperType.Contains);
         }
     }
 

@@ -61,7 +61,7 @@ public class CYREREL_Admin_User_User_Insert : System.Web.UI.Page
 			entity.u_id = Guid.NewGuid();
 			entity.u_name =_u_name;
 			entity.u_user =_u_user;
-			entity.u_pass = EncryptString.Encrypt(_u_pass, EncryptString.passKey);
+			entity.u_pass = _u_pass;
 			entity.u_islogin =_u_islogin;
 			entity.u_note =_u_note;
 			entity.u_cdate =Convert.ToDateTime(dtt);

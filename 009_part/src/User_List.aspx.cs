@@ -186,13 +186,13 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
 		if (Request["u_name"] != null && Request["u_name"].ToString().Trim() != string.Empty)
 		{
 			//增加key模糊搜索条件
-			query.AddParam(N25175_User_DAL.u_nameParam(Request["u_name"].ToString().Trim()), OperType.Like);
+			query.AddParam(N25175_User_DAL.u_nameParam(Request["u_name"].ToString().Trim()), OperType.Contains);
 		}
  		//如果name搜索条件不为空
 		if (Request["u_user"] != null && Request["u_user"].ToString().Trim() != string.Empty)
 		{
 			//增加key模糊搜索条件
-			query.AddParam(N25175_User_DAL.u_userParam(Request["u_user"].ToString().Trim()), OperType.Like);
+			query.AddParam(N25175_User_DAL.u_userParam(Request["u_user"].ToString().Trim()), OperType.Contains);
 		}
 		return;
 	}

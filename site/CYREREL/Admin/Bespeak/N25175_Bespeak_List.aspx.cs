@@ -67,7 +67,7 @@ public partial class CYREREL_Admin_Bespeak_N25175_Bespeak_List : System.Web.UI.P
         query.AddOrder(N25175_Bespeak_DAL.b_cdate);
         query.AddOrder(N25175_Bespeak_DAL.b_id);
 
-        System.Data.DataTable dt_bespeak = bll.PageingQuery(page, pageSize, query, ref pageCount);
+        System.Data.DataTable dt_bespeak = bll.PageingQuery(page, pageSize, query, out pageCount);
         rpt_type.DataSource = dt_bespeak;
         rpt_type.DataBind();
         StaticOper.markPageNav(this.Page, LitPageNav, pageCount, page, pageSize);
@@ -113,22 +113,22 @@ public partial class CYREREL_Admin_Bespeak_N25175_Bespeak_List : System.Web.UI.P
     {
         if (this.Request["u_name"] != null && this.Request["u_name"].ToString().Trim() != string.Empty)
         {
-            query.AddParam(N25175_User_DAL.u_nameParam(Request["u_name"].ToString().Trim()), OperType.like);
+            query.AddParam(N25175_User_DAL.u_nameParam(Request["u_name"].ToString().Trim()), OperType.Contains);
         }
 
         if (this.Request["i_name"] != null && this.Request["i_name"].ToString().Trim() != string.Empty)
         {
-            query.AddParam(N25175_Instrument_DAL.i_nameParam(Request["i_name"].ToString().Trim()), OperType.like);
+            query.AddParam(N25175_Instrument_DAL.i_nameParam(Request["i_name"].ToString().Trim()), OperType.Contains);
         }
 
         if (this.Request["b_start"] != null && this.Request["b_start"].ToString().Trim() != string.Empty)
         {
-            query.AddParam(new N25175_Bespeak_BLL().GetParam(N25175_Bespeak_DAL.b_start, DateTime.Parse(Request["b_start"].ToString().Trim())), OperType.greaterequal);
+            query.AddParam(new N25175_Bespeak_BLL().GetParam(N25175_Bespeak_DAL.b_start, DateTime.Parse(Request["b_start"].ToString().Trim())), OperType.GreaterThanAndEquals);
         }
 
         if (this.Request["b_end"] != null && this.Request["b_end"].ToString().Trim() != string.Empty)
         {
-            query.AddParam(new N25175_Bespeak_BLL().GetParam(N25175_Bespeak_DAL.b_end, DateTime.Parse(Request["b_end"].ToString().Trim())), OperType.lessequal);
+            query.AddParam(new N25175_Bespeak_BLL().GetParam(N25175_Bespeak_DAL.b_end, DateTime.Parse(Request["b_end"].ToString().Trim())), OperType.LessThanAndEquals);
         }
     }
     #endregion

@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using MITAVIA;
 using ZenraTro;
-using MAA_Common;
+using CYREREL_Common;
 using DRAVORA;
 public partial class MAA_Web_Bsepeak : System.Web.UI.Page
 {

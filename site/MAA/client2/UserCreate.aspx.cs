@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 using ZenraTro;
 using DRAVORA;
 using MITAVIA;
-using MAA_Common;
+using CYREREL_Common;
 /// <summary>
 /// 用户注册页面
 /// </summary>

@@ -24,10 +24,10 @@ public partial class CYREREL_Admin_web_passEdit : System.Web.UI.Page
         if (ad != null)
         {
             
-            if (ad.a_pass.Equals(oldpass))
+            if (ad.a_pass.Equals(EncryptString.Encrypt(oldpass, EncryptString.passKey)))
             {
                 ad.a_id = new System.Guid(adminkey);
-                ad.a_pass = pass;
+                ad.a_pass = EncryptString.Encrypt(pass, EncryptString.passKey);
                 if (adbll.Update(ad))
                 {
                     MessageBox.Show(this, "保存成功");

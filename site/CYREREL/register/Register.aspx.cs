@@ -76,11 +76,11 @@ public partial class CYREREL_register_Register : System.Web.UI.Page
         string adMName = txtt_user.Text.Trim();
         string adMPass = txtt_pass.Text.Trim();
 
-        Addnotice.Admin_BLL addnotice = new Addnotice.Admin_BLL();
+        N25175_Admin_BLL addnotice = new N25175_Admin_BLL();
         if (!addnotice.isExistUser(adMName))
         {
             //写管理员时同时注册管理员为管理员
-            ZenraTro.Admin_Model registModel = new ZenraTro.Admin_Model();
+            ZenraTro.N25175_Admin_Model registModel = new ZenraTro.N25175_Admin_Model();
             registModel.a_id = Guid.NewGuid();
             registModel.a_user = adMName;
             registModel.a_pass = CYREREL_Common.EncryptString.Encrypt(adMPass, CYREREL_Common.EncryptString.passKey);

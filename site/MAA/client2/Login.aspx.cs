@@ -6,7 +6,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using DRAVORA;
-using MAA_Common;
+using CYREREL_Common;
 
 /// <summary>
 /// 登陆页面

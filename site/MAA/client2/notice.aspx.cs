@@ -48,12 +48,12 @@ public partial class MAA_Web_notice : System.Web.UI.Page
         query.AddOrder(N25175_Notice_DAL.n_sort);
         query.AddOrder(N25175_Notice_DAL.n_cdate);
 
-        DataTable dt = bll.PageingQuery(pageIndex, pageSize, query, ref recodeCount);
+        DataTable dt = bll.PageingQuery(pageIndex, pageSize, query, out recodeCount);
         this.rpt_type.DataSource = dt;
         this.rpt_type.DataBind();
 
         //创建页码
-        MAA_Common.StaticOper.markPageNav(this, LitPageNav, recodeCount, pageIndex, pageSize, 2, 2);
+        CYREREL_Common.StaticOper.markPageNav(this, LitPageNav, recodeCount, pageIndex, pageSize, 2, 2);
 
     }
 }

@@ -10,7 +10,7 @@ using DRAVORA;
 using MITAVIA;
 using DravaLor;
 using Jayrock.Json;
-using MAA_Common;
+using CYREREL_Common;
 /// <summary>
 ///我的预约
 /// </summary>
@@ -57,18 +57,18 @@ public partial class MAA_Web_MyBespeak : System.Web.UI.Page
         query.AddColumn(N25175_User_DAL.u_user);
         query.AddColumn(N25175_Instrument_DAL.i_name);
 
-        query.AddParam(bll.GetParam(N25175_Bespeak_DAL.b_uid,new Guid(N25175_User_BLL.GetLoginKey())), OperType.Equal);
+        query.AddParam(bll.GetParam(N25175_Bespeak_DAL.b_uid,new Guid(N25175_User_BLL.GetLoginKey())), OperType.Equals);
 
         query.AddOrder(N25175_Bespeak_DAL.b_index, true);
         query.AddOrder(N25175_Bespeak_DAL.b_cdate);
         query.AddOrder(N25175_Bespeak_DAL.b_id);
 
-        DataTable dt = bll.PageingQuery(pageIndex, pageSize, query, ref recodeCount);
+        DataTable dt = bll.PageingQuery(pageIndex, pageSize, query, out recodeCount);
         this.rpt_type.DataSource = dt;
         this.rpt_type.DataBind();
 
         //创建页码
-        MAA_Common.StaticOper.markPageNav(this, LitPageNav, recodeCount, pageIndex, pageSize, 2, 2);
+        CYREREL_Common.StaticOper.markPageNav(this, LitPageNav, recodeCount, pageIndex, pageSize, 2, 2);
 
     }
 
@@ -105,11 +105,11 @@ public partial class MAA_Web_MyBespeak : System.Web.UI.Page
         }
         MyQuery query = new MyQuery(new MyFrom(N25175_Bespeak_DAL.TableName));
         query.AddColumn(N25175_Bespeak_DAL.b_id);
-        query.AddParam(bll.GetParam(N25175_Bespeak_DAL.b_id, bid), OperType.Equal);
-        query.AddParam(bll.GetParam(N25175_Bespeak_DAL.b_uid, new Guid(N25175_User_BLL.GetLoginKey())), OperType.Equal);
+        query.AddParam(bll.GetParam(N25175_Bespeak_DAL.b_id, bid), OperType.Equals);
+        query.AddParam(bll.GetParam(N25175_Bespeak_DAL.b_uid, new Guid(N25175_User_BLL.GetLoginKey())), OperType.Equals);
         query.AddOrder(N25175_Bespeak_DAL.b_id);
         int count = 0;
-        DataTable dt = bll.PageingQuery(1, 1, query, ref count);
+        DataTable dt = bll.PageingQuery(1, 1, query, out count);
         return count > 0 && dt != null && dt.Rows.Count > 0;
     }
 }
