@@ -1,0 +1,35 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="CYREREL_Admin_Notice_Notice_List" %>
+<%@ Register Src="../config/Header.ascx" TagName="Header" TagPrefix="uc1" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><meta charset="utf-8" /><title>仪器预约系统 - 公告管理</title>
+<script>
+function call(query, confirmText) {
+    if (confirmText && !confirm(confirmText)) return;
+    fetch('?' + query).then(function (r) { return r.text(); }).then(function (t) {
+        var d = t ? JSON.parse(t) : { state: 1 };
+        if (d.state != 1) alert(d.message || '操作失败');
+        location.reload();
+    });
+}
+function deleteSelected() {
+    var ids = [];
+    document.querySelectorAll('input[name=sel]:checked').forEach(function (c) { ids.push(c.value); });
+    if (ids.length) call('deleteselect=' + ids.join(','), '确定删除选中的记录吗？');
+}
+</script></head>
+<body>
+<form id="form1" runat="server">
+<uc1:Header ID="Header" runat="server" />
+    <p>标题：<input name="n_title" value="<%= Server.HtmlEncode(Request["n_title"] ?? "") %>" /> <input type="submit" value="查询" formmethod="get" /></p>
+    <p><a href="Notice_Insert.aspx">添加</a> <a href="javascript:deleteSelected()">删除选中</a></p>
+    <table border="1">
+        <tr><th></th><th>标题</th><th>排序</th><th>创建时间</th><th>修改时间</th><th>操作</th></tr>
+        <asp:Repeater ID="rpt_type" runat="server"><ItemTemplate>
+        <tr><td><input type="checkbox" name="sel" value="<%# Eval("n_id") %>" /></td><td><%# Server.HtmlEncode(Eval("n_title").ToString()) %></td><td><%# Eval("n_sort") %></td><td><%# Eval("n_cdate", "{0:yyyy-MM-dd HH:mm}") %></td><td><%# Eval("n_udate", "{0:yyyy-MM-dd HH:mm}") %></td><td><a href="Notice_Edit.aspx?id=<%# Eval("n_id") %>">编辑</a> <a href="javascript:call('deleteid=<%# Eval("n_id") %>', '确定删除吗？')">删除</a></td></tr>
+        </ItemTemplate></asp:Repeater>
+    </table>
+    <p><asp:Literal ID="LitPageNav" runat="server" /></p>
+</form>
+</body>
+</html>
