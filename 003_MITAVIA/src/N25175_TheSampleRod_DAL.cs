@@ -491,10 +491,11 @@ t_udateParam(model.t_udate==DateTime.MinValue?Convert.DBNull:(DateTime?)model.t_
         /// <returns></returns>
         public bool isAllowBespeakTime(Guid tid, DateTime timeStart,DateTime timeEnd,SqlTransaction tran)
         {
-            // The result is true when a booking for this item overlaps the range timeStart to
-            // timeEnd, using the same half-open test as GetAllowOfTheSampleRod. Ranges that only
-            // touch at an end point do not count. The check runs on the caller's transaction, so
-            // it sees rows that transaction has not yet committed.
+            // The result is false when a booking for this item overlaps the range timeStart to
+            // timeEnd, and true when the item may be booked, using the same half-open test as
+            // GetAllowOfTheSampleRod. Ranges that only touch at an end point do not count. The
+            // check runs on the caller's transaction, so it sees rows that transaction has not yet
+            // committed.
             const string strsql = @"Select Top 1 1 From N25175_Bespeak Where b_tid=@b_tid AND b_start < @end AND b_end > @start ";
             SqlParameter tidpara = new SqlParameter("@b_tid", SqlDbType.UniqueIdentifier);
             tidpara.Value = tid;
@@ -507,11 +508,11 @@ t_udateParam(model.t_udate==DateTime.MinValue?Convert.DBNull:(DateTime?)model.t_
             // DBNull is also treated as "no overlap".
             if (isexists != null && isexists != Convert.DBNull)
             {
-                 return true;
+                 return false;
             }
             else
             {
-                return false;
+                return true;
             }
         }
         /// <summary>

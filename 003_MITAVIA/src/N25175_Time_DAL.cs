@@ -485,9 +485,9 @@ namespace MITAVIA
         }
 
         /// <summary>
-        /// Returns true when an existing booking of the instrument overlaps the span from timeStart
-        /// to timeEnd. It uses the same strict comparison as isRepeat, so back-to-back bookings are
-        /// not reported. The query runs on the caller's transaction, so it also sees rows inserted
+        /// Returns true (the span may be booked) when no existing booking of the instrument overlaps
+        /// the span from timeStart to timeEnd. It uses the same strict comparison as isRepeat, so
+        /// back-to-back bookings do not clash. The query runs on the caller's transaction, so it also sees rows inserted
         /// earlier in that transaction.
         /// </summary>
         public bool isAllowBespeakTime(Guid iid, DateTime timeStart, DateTime timeEnd, SqlTransaction tran)
@@ -509,9 +509,9 @@ namespace MITAVIA
             // both null and DBNull count as no clash.
             if (o != null && o != DBNull.Value)
             {
-                return true;
+                return false;
             }
-            return false;
+            return true;
         }
         #endregion
     }
