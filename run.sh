@@ -32,7 +32,7 @@ trap 'exit 130' INT TERM
 
 dotnet stubs/SqlServerStandIn/bin/Debug/net10.0/SqlServerStandIn.dll "$DB_PORT" "$RUN/standin.db" site/App_Data/schema.sql > "$RUN/standin.log" 2>&1 &
 PIDS+=($!)
-python3 -u -m aiosmtpd -n -l "127.0.0.1:$SMTP_PORT" > "$RUN/mail.log" 2>&1 &
+/usr/bin/python3 -u -m aiosmtpd -n -l "127.0.0.1:$SMTP_PORT" > "$RUN/mail.log" 2>&1 &
 PIDS+=($!)
 fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FASTCGI_PORT" > "$RUN/fastcgi.log" 2>&1 &
 PIDS+=($!)

@@ -93,6 +93,7 @@ namespace MITAVIA
             // DateTime.MinValue means "not set" on the model and is stored as NULL, because SQL
             // datetime starts at 1753 and cannot hold it.
             SqlParameter[] __param = new SqlParameter[]{cg_valueParam(model.cg_value)
+                , cg_idParam(model.cg_id)
                 , cg_noteParam(model.cg_note)
                 , cg_cdateParam(model.cg_cdate==DateTime.MinValue?Convert.DBNull:model.cg_cdate) 
                 };

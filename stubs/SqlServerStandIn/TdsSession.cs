@@ -229,7 +229,7 @@ public sealed class TdsSession
             }
             return true;
         }
-        catch (SqliteException e)
+        catch (Exception e) when (e is SqliteException || e is InvalidOperationException || e is NotSupportedException)
         {
             w.Error(50000, 16, e.Message);
             w.Done(doneToken == 0xFD ? (byte)0xFD : (byte)0xFF, 0x0002, 0, 0);
