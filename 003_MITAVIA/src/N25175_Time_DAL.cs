@@ -487,8 +487,8 @@ namespace MITAVIA
         /// <summary>
         /// Returns true (the span may be booked) when no existing booking of the instrument overlaps
         /// the span from timeStart to timeEnd. It uses the same strict comparison as isRepeat, so
-        /// back-to-back bookings do not clash. The query runs on the caller's transaction, so it also sees rows inserted
-        /// earlier in that transaction.
+        /// back-to-back bookings do not clash. The query runs on the caller's transaction, so it
+        /// also sees rows inserted earlier in that transaction.
         /// </summary>
         public bool isAllowBespeakTime(Guid iid, DateTime timeStart, DateTime timeEnd, SqlTransaction tran)
         {

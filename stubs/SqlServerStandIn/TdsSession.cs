@@ -1,6 +1,5 @@
 // Part of the SQL Server stand-in: one TDS client connection, served by one SQLite connection.
 using System.Buffers.Binary;
-using System.Globalization;
 using System.Net.Sockets;
 using System.Text;
 using Microsoft.Data.Sqlite;
@@ -198,8 +197,10 @@ public sealed class TdsSession
     }
 
     /// <summary>Runs translated T-SQL; writes result sets, a DONE token, or an error. Returns false on error.</summary>
+    /// <param name="doneToken">0xFD (DONE) for a batch, 0xFF (DONEINPROC) inside sp_executesql, where more tokens follow.</param>
     private bool Execute(TdsWriter w, string tsql, Dictionary<string, object> parameters, Dictionary<string, bool> stringParameters, byte doneToken)
     {
+        ushort more = doneToken == 0xFF ? (ushort)0x0001 : (ushort)0x0000;
         try
         {
             string sql = TsqlTranslator.Translate(tsql, stringParameters);
@@ -219,20 +220,20 @@ public sealed class TdsSession
                     if (reader.FieldCount == 0) continue;
                     any = true;
                     lastRows = WriteResultSet(results, reader);
-                    results.Done(doneToken == 0xFD ? (byte)0xFD : (byte)0xFF, 0x0011, 0xC1, lastRows);
+                    results.Done(doneToken, 0x0011, 0xC1, lastRows);
                 } while (reader.NextResult());
                 w.Bytes(results.ToArray());
                 if (reader.RecordsAffected >= 0)
-                    w.Done(doneToken == 0xFD ? (byte)0xFD : (byte)0xFF, doneToken == 0xFD ? (ushort)0x0010 : (ushort)0x0011, 0xC3, reader.RecordsAffected);
-                else if (!any || doneToken == 0xFD)
-                    w.Done(doneToken == 0xFD ? (byte)0xFD : (byte)0xFF, doneToken == 0xFD ? (ushort)0x0000 : (ushort)0x0001, 0xC1, 0);
+                    w.Done(doneToken, (ushort)(0x0010 | more), 0xC3, reader.RecordsAffected);
+                else if (!any || more == 0)
+                    w.Done(doneToken, more, 0xC1, 0);
             }
             return true;
         }
         catch (Exception e) when (e is SqliteException || e is InvalidOperationException || e is NotSupportedException)
         {
             w.Error(50000, 16, e.Message);
-            w.Done(doneToken == 0xFD ? (byte)0xFD : (byte)0xFF, 0x0002, 0, 0);
+            w.Done(doneToken, 0x0002, 0, 0);
             return false;
         }
     }

@@ -2,7 +2,6 @@
 // by general rules: TOP n (in subqueries too), GETDATE(), ISNULL, CONVERT with styles 23, 108,
 // 112 and 120, DATEADD and DATEDIFF, + between strings, and uniqueidentifier columns that compare
 // whatever the letter case. Datetime values are text in the form 'yyyy-MM-dd HH:mm:ss.fff'.
-using System.Text;
 
 namespace SqlServerStandIn;
 
