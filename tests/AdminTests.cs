@@ -110,8 +110,8 @@ public class AdminTests
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
         string prefix = Web.Unique("分页公告");
-        var notices = Enumerable.Range(0, 16).Select(i => Data.Notice(prefix + i)).ToList();
-        string page1 = web.Get(Admin + "Notice/Notice_List.aspx?n_title=" + Uri.EscapeDataString(prefix));
+        var notices = Enumerable.Range(0, 20).Select(i => Data.Notice(prefix + i)).ToList();
+        string page1 = web.Search(Admin + "Notice/Notice_List.aspx", new Dictionary<string, string> { { "n_title", prefix } });
         Assert.Equal(15, Regex.Matches(page1, "Notice_Edit.aspx").Count);
         Assert.Contains("page=2", page1);
         Assert.Contains("n_title=" + Uri.EscapeDataString(prefix).ToLowerInvariant(), page1);
@@ -128,7 +128,7 @@ public class AdminTests
         string name = Web.Unique("电镜");
         var form = new Dictionary<string, string> { { "txtname", name }, { "ckuse", "on" }, { "txtsort", "5" }, { "txtday", "7" }, { "BtnSubmit", "保存" } };
         Assert.Equal("保存成功", Web.Alert(web.PostBack(Admin + "Instrument/Instrument_Insert.aspx", form)));
-        string list = web.Get(Admin + "Instrument/Instrument_List.aspx?i_name=" + Uri.EscapeDataString(name));
+        string list = web.Search(Admin + "Instrument/Instrument_List.aspx", new Dictionary<string, string> { { "i_name", name } });
         Guid id = new Guid(Regex.Match(list, "Instrument_Edit.aspx\\?id=([0-9a-f-]{36})").Groups[1].Value);
         var bll = new N25175_Instrument_BLL();
         Assert.True(bll.GetModel(id).i_use);
@@ -165,7 +165,7 @@ public class AdminTests
         var bll = new N25175_User_BLL();
         var model = bll.Login(user, "pw7");
         Assert.Equal("赵六", model.u_name);
-        Assert.Contains(model.u_id.ToString(), web.Get(Admin + "User/User_List.aspx?u_name=" + Uri.EscapeDataString("赵六") + "&u_user=" + user));
+        Assert.Contains(model.u_id.ToString(), web.Search(Admin + "User/User_List.aspx", new Dictionary<string, string> { { "u_name", "赵六" }, { "u_user", user } }));
 
         form["txtname"] = "赵六六";
         form["txtpass"] = form["txtpass2"] = string.Empty;
@@ -193,11 +193,14 @@ public class AdminTests
         var instrument = Data.Instrument(Web.Unique("质谱仪"));
         var early = Data.Bespeak(user.u_id, instrument.i_id, Data.Tomorrow(8), Data.Tomorrow(9));
         var late = Data.Bespeak(user.u_id, instrument.i_id, Data.Tomorrow(14), Data.Tomorrow(15));
-        string list = Admin + "Bespeak/N25175_Bespeak_List.aspx?u_name=" + Uri.EscapeDataString(user.u_name) + "&i_name=" + Uri.EscapeDataString(instrument.i_name);
-        string html = web.Get(list + "&b_start=" + Uri.EscapeDataString(Data.Tomorrow(12).ToString("yyyy-MM-dd HH:mm:ss")));
+        string list = Admin + "Bespeak/N25175_Bespeak_List.aspx";
+        var search = new Dictionary<string, string> { { "u_name", user.u_name }, { "i_name", instrument.i_name }, { "b_start", Data.Tomorrow(12).ToString("yyyy-MM-dd HH:mm:ss") } };
+        string html = web.Search(list, search);
         Assert.Contains(late.b_id.ToString(), html);
         Assert.DoesNotContain(early.b_id.ToString(), html);
-        html = web.Get(list + "&b_end=" + Uri.EscapeDataString(Data.Tomorrow(12).ToString("yyyy-MM-dd HH:mm:ss")));
+        search["b_end"] = search["b_start"];
+        search["b_start"] = string.Empty;
+        html = web.Search(list, search);
         Assert.Contains(early.b_id.ToString(), html);
         Assert.DoesNotContain(late.b_id.ToString(), html);
         Assert.DoesNotContain(late.b_id.ToString(), web.Get(Admin + "Bespeak/N25175_Bespeak_List.aspx?u_name=nobody-" + user.u_user));

@@ -22,9 +22,9 @@ public static class Data
         return model;
     }
 
-    public static N25175_Notice_Model Notice(string title, string content = "内容", int sort = 0)
+    public static N25175_Notice_Model Notice(string title, string content = "内容")
     {
-        var model = new N25175_Notice_Model { n_id = Guid.NewGuid(), n_title = title, n_content = content, n_sort = sort, n_cdate = DateTime.Now, n_udate = DateTime.Now };
+        var model = new N25175_Notice_Model { n_id = Guid.NewGuid(), n_title = title, n_content = content, n_cdate = DateTime.Now, n_udate = DateTime.Now };
         Xunit.Assert.True(new N25175_Notice_BLL().Add(model));
         return model;
     }

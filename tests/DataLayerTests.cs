@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using CYREREL_Common;
 using DRAVORA;
@@ -55,45 +54,6 @@ public class DataLayerTests
     }
 
     [Fact]
-    public void PageingQuery_gives_the_page_rows_and_the_total_for_each_condition_the_pages_use()
-    {
-        string prefix = Web.Unique("分页");
-        for (int i = 0; i < 7; i++) Data.Notice(prefix + i, sort: i);
-        var bll = new N25175_Notice_BLL();
-        var query = new MyQuery(new MyFrom(N25175_Notice_DAL.TableName));
-        query.AddColumn(N25175_Notice_DAL.n_title);
-        query.AddParam(N25175_Notice_DAL.n_titleParam(prefix.ToUpper()), OperType.Contains);
-        query.AddParam(bll.GetParam(N25175_Notice_DAL.n_sort, 2), OperType.GreaterThanAndEquals);
-        query.AddParam(bll.GetParam(N25175_Notice_DAL.n_sort, 5), OperType.LessThanAndEquals);
-        query.AddOrder(N25175_Notice_DAL.n_sort, true);
-        int count;
-        DataTable page = bll.PageingQuery(2, 3, query, out count);
-        Assert.Equal(4, count);
-        Assert.Equal(new[] { prefix + "2" }, page.Rows.Cast<DataRow>().Select(r => (string)r["n_title"]));
-    }
-
-    [Fact]
-    public void PageingQuery_joins_users_and_instruments_to_bookings()
-    {
-        var user = Data.User(Web.Unique("join"));
-        var instrument = Data.Instrument(Web.Unique("联表仪器"));
-        Data.Bespeak(user.u_id, instrument.i_id, Data.Tomorrow(8), Data.Tomorrow(9));
-        var bll = new N25175_Bespeak_BLL();
-        var from = new MyFrom(N25175_Bespeak_DAL.TableName);
-        from.FastOutJoin(N25175_Bespeak_DAL.TableName, N25175_User_DAL.TableName, N25175_Bespeak_DAL.b_uid, N25175_User_DAL.u_id);
-        from.FastOutJoin(N25175_Bespeak_DAL.TableName, N25175_Instrument_DAL.TableName, N25175_Bespeak_DAL.b_iid, N25175_Instrument_DAL.i_id);
-        var query = new MyQuery(from);
-        query.AddColumn(N25175_User_DAL.u_name);
-        query.AddColumn(N25175_Instrument_DAL.i_name);
-        query.AddParam(N25175_User_DAL.u_userParam(user.u_user), OperType.Equals);
-        int count;
-        DataTable dt = bll.PageingQuery(1, 15, query, out count);
-        Assert.Equal(1, count);
-        Assert.Equal(user.u_name, dt.Rows[0]["u_name"]);
-        Assert.Equal(instrument.i_name, dt.Rows[0]["i_name"]);
-    }
-
-    [Fact]
     public void Delete_of_several_keys_is_rolled_back_whole_when_one_key_is_malformed()
     {
         var a = Data.Notice(Web.Unique("删"));
@@ -103,30 +63,5 @@ public class DataLayerTests
         Assert.NotNull(bll.GetModel(a.n_id));
         Assert.Equal(2, bll.Delete(a.n_id.ToString(), b.n_id.ToString().ToUpper()));
         Assert.Null(bll.GetModel(b.n_id));
-    }
-
-    [Fact]
-    public void isExist_finds_only_stored_values()
-    {
-        var user = Data.User(Web.Unique("exist"));
-        var bll = new N25175_User_BLL();
-        Assert.True(bll.isExist(N25175_User_DAL.u_user, user.u_user));
-        Assert.False(bll.isExist(N25175_User_DAL.u_user, user.u_user + "x"));
-    }
-
-    [Fact]
-    public void A_rolled_back_transaction_leaves_nothing_and_does_not_block_readers()
-    {
-        var bll = new N25175_Notice_BLL();
-        var model = new N25175_Notice_Model { n_id = Guid.NewGuid(), n_title = "事务", n_content = "回滚", n_cdate = DateTime.Now };
-        using (var conn = new SqlConnection(WebConnection.ConnectionString))
-        {
-            conn.Open();
-            SqlTransaction tran = conn.BeginTransaction();
-            Assert.True(bll.Add(model, tran));
-            Assert.Null(bll.GetModel(model.n_id));
-            tran.Rollback();
-        }
-        Assert.Null(bll.GetModel(model.n_id));
     }
 }

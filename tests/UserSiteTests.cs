@@ -34,7 +34,7 @@ public class UserSiteTests
         Assert.Equal("李四", model.u_name);
         Assert.True(model.u_islogin);
 
-        html = web.PostBack(Site + "UserCreate.aspx", SignUpForm(user));
+        html = web.PostBack(Site + "UserCreate.aspx", SignUpForm(user.ToUpperInvariant()));
         Assert.Equal("用户名已存在 请重新填写一个用户名！", Web.Alert(html));
     }
 
@@ -51,9 +51,20 @@ public class UserSiteTests
         var user = Data.User(Web.Unique("f2"), "right");
         var disabled = Data.User(Web.Unique("f2"), "right", islogin: false);
         var bll = new N25175_User_BLL();
-        Assert.Equal(user.u_id, bll.Login(user.u_user, "right").u_id);
+        Assert.Equal(user.u_id, bll.Login(user.u_user.ToUpperInvariant(), "right").u_id);
         Assert.Null(bll.Login(user.u_user, "wrong"));
         Assert.False(bll.Login(disabled.u_user, "right").u_islogin);
+    }
+
+    [Fact]
+    public void F2_sign_out_from_the_menu_sends_the_user_to_sign_in()
+    {
+        var web = SignedIn(Data.User(Web.Unique("out")).u_id);
+        Assert.Contains("href=\"Exit.aspx\"", web.Get(Site + "index.aspx"));
+        web.Get(Site + "Exit.aspx");
+        Assert.EndsWith(Site + "Login.aspx", web.Location);
+        web.Get(Site + "index.aspx");
+        Assert.EndsWith(Site + "Login.aspx", web.Location);
     }
 
     [Fact]

@@ -51,6 +51,24 @@ public class Web
         return Send(new HttpRequestMessage(HttpMethod.Post, SiteUrl + path) { Content = new FormUrlEncodedContent(form) });
     }
 
+    /// <summary>
+    /// Opens the page and submits the form that holds its 查询 button as a browser does: a GET of
+    /// every named field of that form (unchecked boxes left out), with the given values.
+    /// </summary>
+    public string Search(string path, Dictionary<string, string> fields)
+    {
+        string form = Regex.Match(Get(path), "<form[^>]*>(?:(?!</form>).)*?value=\"查询\".*?</form>", RegexOptions.Singleline).Value;
+        var query = new List<string>();
+        foreach (Match m in Regex.Matches(form, "<input ([^>]*)>"))
+        {
+            string name = Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value;
+            if (name.Length == 0 || m.Value.Contains("type=\"checkbox\"")) continue;
+            string value = fields.ContainsKey(name) ? fields[name] : WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+            query.Add(Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value));
+        }
+        return Get(path + "?" + string.Join("&", query));
+    }
+
     private string Send(HttpRequestMessage request)
     {
         HttpResponseMessage response = client.SendAsync(request).Result;

@@ -217,19 +217,11 @@ namespace MITAVIA
         {
             return ExecuteNonQuery(tran, string.Format("delete from {0} where {1}", TableName, where), param);
         }
-        public int DeleteWhereData(string where, params SqlParameter[] param)
-        {
-            return DeleteWhereData(where, null, param);
-        }
         #endregion
         #region Finish 数据列表
         public DataTable GetWhereData(string where, params SqlParameter[] commandParameters)
         {
             return GetWhereData(null, where, String.Empty, commandParameters);
-        }
-        public DataTable GetWhereData(string where, string order, params SqlParameter[] commandParameters)
-        {
-            return GetWhereData(null, where, order, commandParameters);
         }
         /// <summary>
         /// 功能描述：返回N25175_Admin(管理员表)表的多条记录

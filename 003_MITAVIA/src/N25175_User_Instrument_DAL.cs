@@ -139,10 +139,6 @@ namespace MITAVIA
         #region 更多扩展方法
 
         /// <summary>
-        /// 功能描述：新增一条记录(不使用事务)
-        /// </summary>
-        public bool Add(N25175_User_Instrument_Model model) { return Add(model, null); }
-        /// <summary>
         /// 添加数据
         /// </summary>
         /// <param name="model">实体类型</param>
@@ -193,10 +189,6 @@ namespace MITAVIA
 
 
 
-        /// <summary>
-        /// 功能描述：修改一条记录(不使用事务)
-        /// </summary>
-        public bool Update(N25175_User_Instrument_Model model) { return Update(model, null); }
         /// <summary>
         /// 修改数据
         /// </summary>

@@ -201,10 +201,6 @@ namespace MITAVIA
 
         #region   增删改
         /// <summary>
-        /// 功能描述：新增一条记录(不使用事务)
-        /// </summary>
-        public bool Add(N25175_Voltage_Model model) { return Add(model, null); }
-        /// <summary>
         /// 增加一条数据
         /// </summary>
         public bool Add(N25175_Voltage_Model model, SqlTransaction tran)
@@ -252,10 +248,6 @@ namespace MITAVIA
         }
 
 
-        /// <summary>
-        /// 功能描述：修改一条记录(不使用事务)
-        /// </summary>
-        public bool Update(N25175_Voltage_Model model) { return Update(model, null); }
         /// <summary>
         /// 更新一条数据
         /// </summary>

@@ -108,7 +108,7 @@ public class CYREREL_Admin_Notice_Notice_List : System.Web.UI.Page
 
         #endregion
 
-        // recordCount comes back through ref as the total match count, which the pager needs to
+        // recordCount comes back through out as the total match count, which the pager needs to
         // work out the page count.
         DataTable dt = _bll.PageingQuery(pageIndex, pageSize, query, out recordCount);
        

@@ -57,7 +57,6 @@ namespace CYREREL_Common
         public static void SetEncryptedCookie(string name, string value)
         {
             System.Web.HttpCookie cookie = new System.Web.HttpCookie(name, EncryptString.Encrypt(value, EncryptString.passKey));
-            cookie.HttpOnly = true;
             cookie.Path = "/";
             System.Web.HttpContext.Current.Response.Cookies.Set(cookie);
         }

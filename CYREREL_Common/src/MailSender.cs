@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.Net;
 using System.Net.Mail;
 using System.Text;
 
@@ -19,12 +18,10 @@ namespace CYREREL_Common
         /// 发件人地址
         /// </summary>
         public string Sender { get; set; }
-        public string UserName { get; set; }
-        public string Password { get; set; }
     }
 
     /// <summary>
-    /// 邮件配置：读取web.config的appSettings(SmtpServer,SmtpSender,SmtpUserName,SmtpPassword)
+    /// 邮件配置：读取web.config的appSettings(SmtpServer,SmtpSender)
     /// </summary>
     public class SmtpConfig
     {
@@ -36,9 +33,7 @@ namespace CYREREL_Common
             config.SmtpSetting = new SmtpSetting
             {
                 Server = ConfigurationManager.AppSettings["SmtpServer"],
-                Sender = ConfigurationManager.AppSettings["SmtpSender"],
-                UserName = ConfigurationManager.AppSettings["SmtpUserName"],
-                Password = ConfigurationManager.AppSettings["SmtpPassword"]
+                Sender = ConfigurationManager.AppSettings["SmtpSender"]
             };
             return config;
         }
@@ -58,12 +53,7 @@ namespace CYREREL_Common
                 message.SubjectEncoding = encoding;
                 string[] hostPort = server.Split(':');
                 using (SmtpClient client = new SmtpClient(hostPort[0], hostPort.Length > 1 ? int.Parse(hostPort[1]) : 25))
-                {
-                    SmtpSetting setting = SmtpConfig.Create().SmtpSetting;
-                    if (isAuthentication && !string.IsNullOrEmpty(setting.UserName))
-                        client.Credentials = new NetworkCredential(setting.UserName, setting.Password);
                     client.Send(message);
-                }
             }
         }
     }

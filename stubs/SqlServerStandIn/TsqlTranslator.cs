@@ -1,7 +1,7 @@
 // Part of the SQL Server stand-in: translates the T-SQL that the project sends into SQLite SQL,
 // by general rules: TOP n (in subqueries too), GETDATE(), ISNULL, CONVERT with styles 23, 108,
-// 112 and 120, DATEADD and DATEDIFF, + between strings, and uniqueidentifier columns that compare
-// whatever the letter case. Datetime values are text in the form 'yyyy-MM-dd HH:mm:ss.fff'.
+// 112 and 120, DATEADD and DATEDIFF, + between strings, and uniqueidentifier and text columns that
+// compare whatever the letter case, as under the case-insensitive collation the client is told of. Datetime values are text in the form 'yyyy-MM-dd HH:mm:ss.fff'.
 
 namespace SqlServerStandIn;
 
@@ -109,8 +109,10 @@ public static class TsqlTranslator
                 }
                 continue;
             }
-            if (tok.Kind == Kind.Word && create && lower == "uniqueidentifier")
+            if (tok.Kind == Kind.Word && create && lower is "uniqueidentifier" or "nvarchar" or "varchar" or "nchar" or "char" or "ntext" or "text")
             {
+                int size = Next(t, i + 1, end);
+                if (size < end && t[size].Value == "(") i = Matching(t, size, end);
                 pieces.Add(new Piece(tok.Value + " COLLATE NOCASE", false));
                 continue;
             }

@@ -4,7 +4,7 @@
 <head runat="server"><meta charset="utf-8" /><title>仪器预约系统 - 预约仪器</title></head>
 <body>
 <form id="form1" runat="server">
-    <p><a href="index.aspx">仪器列表</a> | <a href="MyBespeak.aspx">我的预约</a> | <a href="notice.aspx">公告</a></p>
+    <p><a href="index.aspx">仪器列表</a> | <a href="MyBespeak.aspx">我的预约</a> | <a href="notice.aspx">公告</a> | <a href="Exit.aspx">退出</a></p>
     <h2>预约仪器：<asp:Label ID="labBespeak" runat="server" /></h2>
     <p><asp:Label ID="labDay" runat="server" /></p>
     <h3>已被预约的时间</h3>

@@ -12,7 +12,7 @@ function cancelBespeak(id) {
 </script></head>
 <body>
 <form id="form1" runat="server">
-    <p><a href="index.aspx">仪器列表</a> | <a href="MyBespeak.aspx">我的预约</a> | <a href="notice.aspx">公告</a></p>
+    <p><a href="index.aspx">仪器列表</a> | <a href="MyBespeak.aspx">我的预约</a> | <a href="notice.aspx">公告</a> | <a href="Exit.aspx">退出</a></p>
     <h2>我的预约</h2>
     <table border="1">
         <tr><th>仪器</th><th>开始时间</th><th>结束时间</th><th>预约时间</th><th>预约人</th><th>操作</th></tr>

@@ -18,9 +18,9 @@ function deleteSelected() {
 }
 </script></head>
 <body>
-<form id="form1" runat="server">
 <uc1:Header ID="Header" runat="server" />
-    <p>用户姓名：<input name="u_name" value="<%= Server.HtmlEncode(Request["u_name"] ?? "") %>" /> 仪器名称：<input name="i_name" value="<%= Server.HtmlEncode(Request["i_name"] ?? "") %>" /> 开始时间不早于：<input name="b_start" value="<%= Server.HtmlEncode(Request["b_start"] ?? "") %>" /> 结束时间不晚于：<input name="b_end" value="<%= Server.HtmlEncode(Request["b_end"] ?? "") %>" /> <input type="submit" value="查询" formmethod="get" /></p>
+<form method="get"><p>用户姓名：<input name="u_name" value="<%= Server.HtmlEncode(Request["u_name"] ?? "") %>" /> 仪器名称：<input name="i_name" value="<%= Server.HtmlEncode(Request["i_name"] ?? "") %>" /> 开始时间不早于：<input name="b_start" value="<%= Server.HtmlEncode(Request["b_start"] ?? "") %>" /> 结束时间不晚于：<input name="b_end" value="<%= Server.HtmlEncode(Request["b_end"] ?? "") %>" /> <input type="submit" value="查询" /></p></form>
+<form id="form1" runat="server">
     <p><a href="N25175_Bespeak_Insert.aspx">添加预约</a> <a href="javascript:deleteSelected()">删除选中</a></p>
     <table border="1">
         <tr><th></th><th>用户姓名</th><th>用户名</th><th>仪器</th><th>开始时间</th><th>结束时间</th><th>测试内容</th><th>测试编号</th><th>备注</th><th>预约时间</th><th>操作</th></tr>

@@ -19,9 +19,9 @@ function deleteSelected() {
 }
 </script></head>
 <body>
-<form id="form1" runat="server">
 <uc1:Header ID="Header" runat="server" />
-    <p>仪器名称：<input name="i_name" value="<%= Server.HtmlEncode(Request["i_name"] ?? "") %>" /> <input type="submit" value="查询" formmethod="get" /></p>
+<form method="get"><p>仪器名称：<input name="i_name" value="<%= Server.HtmlEncode(Request["i_name"] ?? "") %>" /> <input type="submit" value="查询" /></p></form>
+<form id="form1" runat="server">
     <p><a href="Instrument_Insert.aspx">添加</a> <a href="javascript:deleteSelected()">删除选中</a></p>
     <table border="1">
         <tr><th></th><th>仪器名称</th><th>是否启用</th><th>排序</th><th>可提前预约天数</th><th>创建时间</th><th>操作</th></tr>

@@ -19,9 +19,9 @@ function deleteSelected() {
 }
 </script></head>
 <body>
-<form id="form1" runat="server">
 <uc1:Header ID="Header" runat="server" />
-    <p>标题：<input name="n_title" value="<%= Server.HtmlEncode(Request["n_title"] ?? "") %>" /> <input type="submit" value="查询" formmethod="get" /></p>
+<form method="get"><p>标题：<input name="n_title" value="<%= Server.HtmlEncode(Request["n_title"] ?? "") %>" /> <input type="submit" value="查询" /></p></form>
+<form id="form1" runat="server">
     <p><a href="Notice_Insert.aspx">添加</a> <a href="javascript:deleteSelected()">删除选中</a></p>
     <table border="1">
         <tr><th></th><th>标题</th><th>排序</th><th>创建时间</th><th>修改时间</th><th>操作</th></tr>

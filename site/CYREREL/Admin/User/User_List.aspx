@@ -19,9 +19,9 @@ function deleteSelected() {
 }
 </script></head>
 <body>
-<form id="form1" runat="server">
 <uc1:Header ID="Header" runat="server" />
-    <p>姓名：<input name="u_name" value="<%= Server.HtmlEncode(Request["u_name"] ?? "") %>" /> 用户名：<input name="u_user" value="<%= Server.HtmlEncode(Request["u_user"] ?? "") %>" /> <input type="submit" value="查询" formmethod="get" /></p>
+<form method="get"><p>姓名：<input name="u_name" value="<%= Server.HtmlEncode(Request["u_name"] ?? "") %>" /> 用户名：<input name="u_user" value="<%= Server.HtmlEncode(Request["u_user"] ?? "") %>" /> <input type="submit" value="查询" /></p></form>
+<form id="form1" runat="server">
     <p><a href="User_Insert.aspx">添加</a> <a href="javascript:deleteSelected()">删除选中</a></p>
     <table border="1">
         <tr><th></th><th>姓名</th><th>用户名</th><th>允许登录</th><th>邮箱</th><th>备注</th><th>创建时间</th><th>操作</th></tr>
