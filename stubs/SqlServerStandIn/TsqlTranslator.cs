@@ -1,7 +1,8 @@
 // Part of the SQL Server stand-in: translates the T-SQL that the project sends into SQLite SQL,
 // by general rules: TOP n (in subqueries too), GETDATE(), ISNULL, CONVERT with styles 23, 108,
 // 112 and 120, DATEADD and DATEDIFF, + between strings, and uniqueidentifier and text columns that
-// compare whatever the letter case, as under the case-insensitive collation the client is told of. Datetime values are text in the form 'yyyy-MM-dd HH:mm:ss.fff'.
+// compare whatever the letter case, as under the case-insensitive collation the client is told of.
+// Datetime values are text in the form 'yyyy-MM-dd HH:mm:ss.fff'.
 
 namespace SqlServerStandIn;
 
