@@ -98,6 +98,9 @@ public class BusinessTests
         var notices = new N25175_Notice_BLL().CalendarNotice(before, DateTime.Now.AddSeconds(1)).Rows.Cast<DataRow>().Select(r => (Guid)r["n_id"]);
         Assert.Contains(notice.n_id, notices);
         Assert.Empty(new N25175_Notice_BLL().CalendarNotice(before.AddYears(-1), before.AddYears(-1).AddDays(1)).Rows);
+        var old = new N25175_Notice_Model { n_id = Guid.NewGuid(), n_title = Web.Unique("旧公告"), n_content = "内容", n_cdate = new DateTime(2020, 3, 4, 10, 0, 0), n_udate = DateTime.Now };
+        Assert.True(new N25175_Notice_BLL().Add(old));
+        Assert.Equal("20200304", new N25175_Notice_BLL().CalendarNotice(old.n_cdate.AddHours(-1), old.n_cdate.AddHours(1)).Rows[0]["mdate"]);
     }
 
     [Fact]
@@ -207,6 +210,8 @@ public class BusinessTests
             var tran = conn.BeginTransaction();
             Assert.True(bll.isAllowBespeakInstrument(user.u_id, a.i_id, tran));
             Assert.False(bll.isAllowBespeakInstrument(user.u_id, b.i_id, tran));
+            Assert.True(bll.Add(Right(user.u_id, b.i_id, 4), tran));
+            Assert.Equal(4, bll.GetModel(user.u_id, b.i_id, tran).ui_number);
             tran.Rollback();
         }
         var allowed = new N25175_Instrument_BLL().GetUserAllowInstrument(user.u_id).Rows.Cast<DataRow>().ToDictionary(r => (Guid)r["i_id"], r => Convert.ToInt32(r["isExist"]));

@@ -47,6 +47,7 @@ public class UserSiteTests
         web.GetBytes("/CYREREL/Admin/ValidCode.aspx");
         login["txtValidCode"] = "0000";
         Assert.Equal("验证码错误", Web.Alert(web.PostBack(Site + "Login.aspx", login)));
+        Assert.Equal("验证码已失效", Web.Alert(web.PostBack(Site + "Login.aspx", login)));
 
         var user = Data.User(Web.Unique("f2"), "right");
         var disabled = Data.User(Web.Unique("f2"), "right", islogin: false);

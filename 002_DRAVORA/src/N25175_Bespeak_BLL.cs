@@ -589,7 +589,7 @@ namespace DRAVORA
 					MailSender.Send(SmtpConfig.Create().SmtpSetting.Server,
 									  SmtpConfig.Create().SmtpSetting.Sender,
 									  userEmail,
-									  string.Format("仪器预约系统", DateTime.Now)
+									  string.Format("仪器预约系统 {0}", DateTime.Now)
 									  , msg, true, Encoding.Default, true);
 				}
 			}

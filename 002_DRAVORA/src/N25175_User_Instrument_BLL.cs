@@ -281,8 +281,7 @@ namespace DRAVORA
         public N25175_User_Instrument_Model GetModel(Guid uid, Guid iid, SqlTransaction tran)
         {
             // The user and instrument pair is treated as unique, so more than one match throws.
-            // The tran argument is not passed to this query.
-            DataTable dt = service.GetWhereData(string.Format("{0}=@{0} AND {1}=@{1}", N25175_User_Instrument_DAL.ui_uid, N25175_User_Instrument_DAL.ui_iid),
+            DataTable dt = service.GetWhereData(tran, string.Format("{0}=@{0} AND {1}=@{1}", N25175_User_Instrument_DAL.ui_uid, N25175_User_Instrument_DAL.ui_iid), string.Empty,
                                     service.GetParam(N25175_User_Instrument_DAL.ui_uid, uid), service.GetParam(N25175_User_Instrument_DAL.ui_iid, iid));
             if (dt.Rows.Count == 1)
                 return DataRowToModel(dt.Rows[0]);

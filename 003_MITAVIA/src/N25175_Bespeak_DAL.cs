@@ -301,11 +301,11 @@ namespace MITAVIA
                  b_tidParam(model.b_tid == Guid.Empty ? Convert.DBNull : model.b_tid),
                  b_startParam(model.b_start == DateTime.MinValue ? Convert.DBNull : model.b_start as object),
                  b_endParam(model.b_end == DateTime.MinValue ? Convert.DBNull : model.b_end as object),
-                 b_testContentParam(model.b_testContent),
-                 b_testNumberParam(model.b_testNumber),
+                 b_testContentParam(model.b_testContent ?? Convert.DBNull),
+                 b_testNumberParam(model.b_testNumber ?? Convert.DBNull),
                  b_cdateParam(model.b_cdate == DateTime.MinValue ? Convert.DBNull : model.b_cdate as object),
                  b_udateParam(model.b_udate == DateTime.MinValue ? Convert.DBNull : model.b_udate as object),
-                 b_noteParam(model.b_note),
+                 b_noteParam(model.b_note ?? Convert.DBNull),
             };
 
             // Returns true as soon as at least one row was affected; database errors come out as
@@ -361,11 +361,11 @@ namespace MITAVIA
                  b_startParam(model.b_start == DateTime.MinValue ? Convert.DBNull : model.b_start as object),
                  b_endParam(model.b_end == DateTime.MinValue ? Convert.DBNull : model.b_end as object),
 
-                 b_testContentParam(model.b_testContent),
-                 b_testNumberParam(model.b_testNumber),
+                 b_testContentParam(model.b_testContent ?? Convert.DBNull),
+                 b_testNumberParam(model.b_testNumber ?? Convert.DBNull),
               b_cdateParam(model.b_cdate == DateTime.MinValue ? Convert.DBNull : model.b_cdate as object),
                  b_udateParam(model.b_udate == DateTime.MinValue ? Convert.DBNull : model.b_udate as object),
-                 b_noteParam(model.b_note),
+                 b_noteParam(model.b_note ?? Convert.DBNull),
             };
 
             int result = 0;

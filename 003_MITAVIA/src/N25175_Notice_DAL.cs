@@ -448,7 +448,7 @@ namespace MITAVIA
         /// <param name="end">截至时间</param>
         public DataTable CalendarNotice(DateTime start, DateTime end)
         {
-            string sql=String.Format("Select {0}, {1},CONVERT(varchar(12) , getdate(), 112 ) as mdate From {2} Where {3}>=@start AND {4} <=@end Order by {5},{6} ",
+            string sql=String.Format("Select {0}, {1},CONVERT(varchar(12) , {3}, 112 ) as mdate From {2} Where {3}>=@start AND {4} <=@end Order by {5},{6} ",
                 n_id, n_title, TableName, n_cdate, n_cdate, n_sort, n_index);
             SqlParameter paramStart = new SqlParameter("@start", SqlDbType.DateTime);
             paramStart.Value = start;

@@ -69,9 +69,8 @@ public class CYREREL_Admin_Notice_Notice_List : System.Web.UI.Page
 
         if (Request["page"] != null)
         {
-            // int.Parse throws on a missing-number or non-numeric page value, so a bad page
-            // parameter fails the request.
-            pageIndex = int.Parse(Request["page"].ToString());
+            // A non-numeric page value stays on page 1.
+            if (!int.TryParse(Request["page"].ToString(), out pageIndex)) pageIndex = 1;
         }
 
         int pageSize = 15;

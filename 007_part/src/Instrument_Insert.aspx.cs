@@ -48,16 +48,22 @@ public class CYREREL_Admin_Instrument_Instrument_Insert : System.Web.UI.Page, IR
         string cdate = System.DateTime.Now.ToString("yyyy-MM-dd");
         string udate = System.DateTime.Now.ToString("yyyy-MM-dd");
         string staedate = this.txtday.Text;
+        int i_sort, i_staedate;
+        if (!int.TryParse(sort, out i_sort) || !int.TryParse(staedate, out i_staedate))
+        {
+            CYREREL_Common.MessageBox.Show(this, "排序和可提前预约天数须为整数！");
+            return;
+        }
 
         N25175_Instrument_BLL n25175_bll = new N25175_Instrument_BLL();
         ZenraTro.N25175_Instrument_Model model = new ZenraTro.N25175_Instrument_Model();
         model.i_id = System.Guid.NewGuid();
         model.i_name = name;
         model.i_use = use;
-        model.i_sort = int.Parse(sort);
+        model.i_sort = i_sort;
         model.i_cdate = Convert.ToDateTime(cdate);
         model.i_udate = Convert.ToDateTime(udate);
-        model.i_staedate = int.Parse(staedate);
+        model.i_staedate = i_staedate;
         if (n25175_bll.Add(model))
         {
             CYREREL_Common.MessageBox.ShowAndRedirect(this, "保存成功", "/CYREREL/Admin/Instrument/Instrument_List.aspx");

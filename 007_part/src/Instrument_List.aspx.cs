@@ -59,7 +59,7 @@ public class CYREREL_Admin_Instrument_Instrument_List : System.Web.UI.Page, IReq
         int pageIndex = 1;
         if (Request["page"]!=null)
         {
-            pageIndex = int.Parse(Request["page"].ToString());
+            if (!int.TryParse(Request["page"].ToString(), out pageIndex)) pageIndex = 1;
         }
         int size = 15;
         int count = 0;

@@ -61,7 +61,7 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
 		if (Request["page"] != null)
 		{
 			//赋值当前页
-			page = int.Parse(Request["page"].ToString());
+			if (!int.TryParse(Request["page"].ToString(), out page)) page = 1;
 		}
 		//页大小
 		int pageSize =15;

@@ -32,10 +32,12 @@ public partial class CYREREL_Admin_AdminLogin : System.Web.UI.Page
         string UserName = txtUser.Text;
         string PWD = txtPass.Text;
         string CheckCode = txtCode.Text;
-        // A null entry means no image has set a code in this session.
+        // A null entry means no image has set a code in this session, or its code was already
+        // checked.
         if (Session["CheckCode"] != null)
         {
             string getCheckCode = Session["CheckCode"].ToString();
+            Session.Remove("CheckCode");//验证码只能使用一次
             // Comparison ignores case, so "ab3k" matches "AB3K".
             if (getCheckCode.ToLower().Equals(CheckCode.ToLower()))
             {

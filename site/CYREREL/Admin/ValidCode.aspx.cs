@@ -60,7 +60,7 @@ public partial class CYREREL_Admin_ValidCode : System.Web.UI.Page
 
             //随机一种颜色
             Color clr = ColorArray[Rnd.Next(ColorArray.Length)];
-            g.DrawLine(new Pen(clr), x1, y1, x2, y2);
+            using (Pen pen = new Pen(clr)) g.DrawLine(pen, x1, y1, x2, y2);
         }
 
         //写入验证码
@@ -76,7 +76,8 @@ public partial class CYREREL_Admin_ValidCode : System.Web.UI.Page
             Color clr = ColorArray[Rnd.Next(ColorArray.Length)];
 
             //在给定位置画出字符串
-            g.DrawString(CheckCode[i].ToString(), font, new SolidBrush(clr), i * 15 + 8, 3);
+            using (SolidBrush brush = new SolidBrush(clr)) g.DrawString(CheckCode[i].ToString(), font, brush, i * 15 + 8, 3);
+            font.Dispose();
         }
 
         // These headers make the browser fetch a new image on every request, so the image shown

@@ -25,6 +25,7 @@ public partial class MAA_Web_Login : System.Web.UI.Page
         if (Session["CheckCode"] != null)
         {
             string SessionAdminCheckCode = Session["CheckCode"].ToString();
+            Session.Remove("CheckCode");//验证码只能使用一次
             if (SessionAdminCheckCode.ToLower().Equals(checkCode.ToLower()))
             {
                 //用户登录

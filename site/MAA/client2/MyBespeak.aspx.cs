@@ -35,7 +35,7 @@ public partial class MAA_Web_MyBespeak : System.Web.UI.Page
         int pageIndex = 1;
         if (Request["page"] != null)
         {
-            pageIndex = int.Parse(Request["page"].ToString());
+            if (!int.TryParse(Request["page"].ToString(), out pageIndex)) pageIndex = 1;
         }
         int pageSize = 10;                      //每页记录数
         int recodeCount = 0;                    //总记录数

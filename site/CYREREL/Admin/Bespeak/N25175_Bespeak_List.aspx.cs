@@ -38,7 +38,7 @@ public partial class CYREREL_Admin_Bespeak_N25175_Bespeak_List : System.Web.UI.P
         int page = 1;
         if (Request["page"] != null)
         {
-            page = int.Parse(Request["page"].ToString());
+            if (!int.TryParse(Request["page"].ToString(), out page)) page = 1;
         }
         //定义变量
         int pageSize = 15;//分页长度为n
