@@ -21,9 +21,9 @@ public partial class MAA_Web_Bsepeak : System.Web.UI.Page
     {
         N25175_User_BLL.NotLoginBack();
         //初始化页面
-        if (!IsPostBack && Request["id"] != null && Request["id"].ToString() != string.Empty)
+        Guid id;
+        if (!IsPostBack && Request["id"] != null && Guid.TryParse(Request["id"].ToString(), out id))
         {
-            Guid id = new Guid(Request["id"].ToString());
             this.ViewState["id"] = id.ToString();
             N25175_Instrument_BLL bll = new N25175_Instrument_BLL();
             N25175_Instrument_Model model = bll.GetModel(id);

@@ -18,10 +18,11 @@ public partial class MAA_Web_noticeDetial : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         N25175_User_BLL.NotLoginBack();
-        if(Request["id"]!=null)
+        Guid id;
+        if(Request["id"]!=null && Guid.TryParse(Request["id"].ToString(), out id))
         {
             N25175_Notice_BLL bll = new N25175_Notice_BLL();
-            N25175_Notice_Model model = bll.GetModel(new Guid(Request["id"].ToString()));
+            N25175_Notice_Model model = bll.GetModel(id);
             this.litContent.Text = model.n_content;
         }
     }
