@@ -45,7 +45,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A2_admin_sign_in_ends_at_the_licence_refusal()
+    public void Admin_sign_in_ends_at_the_licence_refusal()
     {
         var web = new Web();
         web.GetBytes(Admin + "ValidCode.aspx");
@@ -55,7 +55,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A3_exit_clears_the_admin_cookie()
+    public void Exit_clears_the_admin_cookie()
     {
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
@@ -65,7 +65,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A4_password_change_needs_the_old_password()
+    public void Password_change_needs_the_old_password()
     {
         var anonymous = new Web();
         anonymous.Get(Admin + "web/passEdit.aspx");
@@ -81,7 +81,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A5_notices_add_list_search_page_edit_and_delete()
+    public void Notices_add_list_search_page_edit_and_delete()
     {
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
@@ -105,7 +105,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A5_notice_list_pages_by_fifteen_keeping_the_search_and_deletes_several()
+    public void Notice_list_pages_by_fifteen_keeping_the_search_and_deletes_several()
     {
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
@@ -121,7 +121,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A6_instruments_add_edit_toggle_and_delete_refused_while_booked()
+    public void Instruments_add_edit_toggle_and_delete_refused_while_booked()
     {
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
@@ -155,7 +155,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A7_users_add_with_a_working_password_edit_toggle_and_delete_refused_while_booked()
+    public void Users_add_with_a_working_password_edit_toggle_and_delete_refused_while_booked()
     {
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
@@ -185,7 +185,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A8_bookings_list_filters_and_deletes_and_the_admin_adds_a_booking()
+    public void Bookings_list_filters_and_deletes_and_the_admin_adds_a_booking()
     {
         N25175_Admin_Model admin;
         var web = AdminWeb(out admin);
@@ -222,7 +222,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A9_register_creates_the_administrator_then_the_licence_is_refused()
+    public void Register_creates_the_administrator_then_the_licence_is_refused()
     {
         var web = new Web();
         Assert.StartsWith("软件未授权", Web.Alert(web.Get("/CYREREL/register/Register.aspx")));
@@ -236,7 +236,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A10_reset_stores_a_password_that_sign_in_accepts()
+    public void Reset_stores_a_password_that_sign_in_accepts()
     {
         var web = new Web();
         string user = Web.Unique("rp");
@@ -248,7 +248,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void A11_header_links_every_admin_list()
+    public void Header_links_every_admin_list()
     {
         N25175_Admin_Model admin;
         string html = AdminWeb(out admin).Get(Admin + "User/User_List.aspx");

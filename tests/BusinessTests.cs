@@ -10,7 +10,7 @@ using MITAVIA;
 using ZenraTro;
 using Xunit;
 
-/// <summary>Public calls of DRAVORA that no page here makes (B1–B8), against the stand-in.</summary>
+/// <summary>Public calls of DRAVORA that no page here makes, against the stand-in.</summary>
 public class BusinessTests
 {
     private static N25175_Time_Model Slot(Guid iid, int startHour, int endHour)
@@ -33,7 +33,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B1_booking_by_time_slot_stores_the_slot_on_the_date_with_its_rod()
+    public void Booking_by_time_slot_stores_the_slot_on_the_date_with_its_rod()
     {
         var instrument = Data.Instrument(Web.Unique("核磁"));
         var user = Data.User(Web.Unique("b1"));
@@ -49,7 +49,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B1_rules_weekly_quota_right_and_rod_clash()
+    public void Slot_booking_rules_weekly_quota_right_and_rod_clash()
     {
         var instrument = Data.Instrument(Web.Unique("X光"));
         var user = Data.User(Web.Unique("b1r"));
@@ -78,7 +78,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B2_calendars_list_bookings_with_names_and_notices_of_the_span()
+    public void Calendars_list_bookings_with_names_and_notices_of_the_span()
     {
         var instrument = Data.Instrument(Web.Unique("日历仪器"));
         var user = Data.User(Web.Unique("b2"));
@@ -104,7 +104,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B3_mail_goes_to_each_user_allowed_to_sign_in_with_an_address()
+    public void Mail_goes_to_each_user_allowed_to_sign_in_with_an_address()
     {
         string to = Web.Unique("mail") + "@example.cn";
         string blocked = Web.Unique("mail") + "@example.cn";
@@ -119,7 +119,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B4_time_slots_add_edit_page_delete_repeat_and_allow()
+    public void Time_slots_add_edit_page_delete_repeat_and_allow()
     {
         var instrument = Data.Instrument(Web.Unique("时段"));
         var bll = new N25175_Time_BLL();
@@ -146,7 +146,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B5_sample_rods_add_edit_page_delete_fill_and_allow()
+    public void Sample_rods_add_edit_page_delete_fill_and_allow()
     {
         var bll = new N25175_TheSampleRod_BLL();
         var busy = Rod(Web.Unique("忙杆"));
@@ -172,7 +172,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B6_voltage_levels_add_edit_page_delete_and_the_period_holding_a_date()
+    public void Voltage_levels_add_edit_page_delete_and_the_period_holding_a_date()
     {
         var instrument = Data.Instrument(Web.Unique("电压"));
         var bll = new N25175_Voltage_BLL();
@@ -193,7 +193,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B7_user_instrument_rights_are_replaced_whole_or_not_at_all()
+    public void User_instrument_rights_are_replaced_whole_or_not_at_all()
     {
         var a = Data.Instrument(Web.Unique("权限A"));
         var b = Data.Instrument(Web.Unique("权限B"));
@@ -220,7 +220,7 @@ public class BusinessTests
     }
 
     [Fact]
-    public void B8_config_entries_add_edit_update_and_delete_by_int_key()
+    public void Config_entries_add_edit_update_and_delete_by_int_key()
     {
         var bll = new N25175_Config_BLL();
         int key = new Random().Next(1000, int.MaxValue);

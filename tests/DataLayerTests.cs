@@ -12,7 +12,7 @@ using Xunit;
 public class DataLayerTests
 {
     [Fact]
-    public void B9_CursorQueryData_pages_the_whole_query_and_counts_every_row()
+    public void CursorQueryData_pages_the_whole_query_and_counts_every_row()
     {
         for (int i = 0; i < 4; i++) Data.Notice(Web.Unique("游标"));
         var bll = new N25175_Notice_BLL();
@@ -29,7 +29,7 @@ public class DataLayerTests
     }
 
     [Fact]
-    public void B10_admin_accounts_add_edit_page_login_and_delete()
+    public void Admin_accounts_add_edit_page_login_and_delete()
     {
         var bll = new N25175_Admin_BLL();
         string user = Web.Unique("admin");

@@ -23,7 +23,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F1_sign_up_stores_the_account_and_refuses_a_taken_name()
+    public void Sign_up_stores_the_account_and_refuses_a_taken_name()
     {
         string user = Web.Unique("u");
         var web = new Web();
@@ -39,7 +39,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F2_sign_in_checks_the_code_then_the_credentials()
+    public void Sign_in_checks_the_code_then_the_credentials()
     {
         var login = new Dictionary<string, string> { { "txtUsername", "nobody" }, { "txtPassword", "x" }, { "txtValidCode", "2345" }, { "btnSubmit", "登录" } };
         var web = new Web();
@@ -58,7 +58,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F2_sign_out_from_the_menu_sends_the_user_to_sign_in()
+    public void Sign_out_from_the_menu_sends_the_user_to_sign_in()
     {
         var web = SignedIn(Data.User(Web.Unique("out")).u_id);
         Assert.Contains("href=\"Exit.aspx\"", web.Get(Site + "index.aspx"));
@@ -69,7 +69,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F3_instrument_list_shows_instruments_in_use_in_sort_order()
+    public void Instrument_list_shows_instruments_in_use_in_sort_order()
     {
         var second = Data.Instrument(Web.Unique("第二台"), sort: 20);
         var first = Data.Instrument(Web.Unique("第一台"), sort: 10);
@@ -85,7 +85,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F4_booking_page_shows_the_instrument_and_stores_a_booking()
+    public void Booking_page_shows_the_instrument_and_stores_a_booking()
     {
         var instrument = Data.Instrument(Web.Unique("显微镜"), days: 3);
         var other = Data.User(Web.Unique("f4"));
@@ -110,9 +110,9 @@ public class UserSiteTests
         Assert.Equal(1, Data.BespeakCount(user.u_id));
     }
 
-    /// <summary>The booking rules of F4: N25175_Bespeak_BLL.Add as Bsepeak calls it.</summary>
+    /// <summary>The booking rules: N25175_Bespeak_BLL.Add as Bsepeak calls it.</summary>
     [Fact]
-    public void F4_rules_daily_cap_of_360_minutes_is_counted_on_the_day_booked()
+    public void Booking_rules_daily_cap_of_360_minutes_is_counted_on_the_day_booked()
     {
         var instrument = Data.Instrument(Web.Unique("光谱仪"), days: 3);
         var user = Data.User(Web.Unique("cap"));
@@ -127,7 +127,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F4_rules_clash_past_day_and_advance_window_are_refused_and_touching_is_allowed()
+    public void Booking_rules_clash_past_day_and_advance_window_are_refused_and_touching_is_allowed()
     {
         var instrument = Data.Instrument(Web.Unique("色谱仪"), days: 2);
         var user = Data.User(Web.Unique("clash"));
@@ -142,7 +142,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F5_my_bookings_pages_own_bookings_and_cancels_only_own()
+    public void My_bookings_pages_own_bookings_and_cancels_only_own()
     {
         var instrument = Data.Instrument(Web.Unique("离心机"));
         var user = Data.User(Web.Unique("f5"));
@@ -164,7 +164,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void F6_notices_are_paged_by_ten_and_the_detail_shows_the_content()
+    public void Notices_are_paged_by_ten_and_the_detail_shows_the_content()
     {
         var notices = Enumerable.Range(0, 11).Select(i => Data.Notice(Web.Unique("通知"), "仪器维护通知：第" + i + "号")).ToList();
         var web = SignedIn(Data.User(Web.Unique("f6")).u_id);
@@ -175,7 +175,7 @@ public class UserSiteTests
     }
 
     [Fact]
-    public void A1_code_image_is_an_80_by_25_png()
+    public void Code_image_is_an_80_by_25_png()
     {
         var web = new Web();
         byte[] png = web.GetBytes("/CYREREL/Admin/ValidCode.aspx");
