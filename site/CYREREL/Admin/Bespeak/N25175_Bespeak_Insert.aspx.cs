@@ -37,10 +37,10 @@ public partial class CYREREL_Admin_Bespeak_N25175_Bespeak_Insert : System.Web.UI
     protected void bindInst()
     {
         N25175_Instrument_BLL bll = new N25175_Instrument_BLL();
-        DataTable dt_user = bll.GetOptionFill();
+        DataTable dt_instrument = bll.GetOptionFill();
         ddlb_iid.DataTextField = "i_name";
         ddlb_iid.DataValueField = "i_id";
-        ddlb_iid.DataSource = dt_user;
+        ddlb_iid.DataSource = dt_instrument;
         ddlb_iid.DataBind();
     }
 

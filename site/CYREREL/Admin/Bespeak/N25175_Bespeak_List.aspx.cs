@@ -42,7 +42,7 @@ public partial class CYREREL_Admin_Bespeak_N25175_Bespeak_List : System.Web.UI.P
         }
         //定义变量
         int pageSize = 15;//分页长度为n
-        int pageCount = 0;//页数
+        int recordCount = 0;//总记录数
         #region
 
         N25175_Bespeak_BLL bll = new N25175_Bespeak_BLL();
@@ -67,10 +67,10 @@ public partial class CYREREL_Admin_Bespeak_N25175_Bespeak_List : System.Web.UI.P
         query.AddOrder(N25175_Bespeak_DAL.b_cdate);
         query.AddOrder(N25175_Bespeak_DAL.b_id);
 
-        System.Data.DataTable dt_bespeak = bll.PageingQuery(page, pageSize, query, out pageCount);
+        System.Data.DataTable dt_bespeak = bll.PageingQuery(page, pageSize, query, out recordCount);
         rpt_type.DataSource = dt_bespeak;
         rpt_type.DataBind();
-        StaticOper.markPageNav(this.Page, LitPageNav, pageCount, page, pageSize);
+        StaticOper.markPageNav(this.Page, LitPageNav, recordCount, page, pageSize);
         #endregion
 
     }

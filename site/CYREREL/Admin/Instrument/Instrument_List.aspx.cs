@@ -64,7 +64,7 @@ public class CYREREL_Admin_Instrument_Instrument_List : System.Web.UI.Page, IReq
         int size = 15;
         int count = 0;
 
-        N25175_Instrument_BLL n12bll = new N25175_Instrument_BLL();
+        N25175_Instrument_BLL n25175bll = new N25175_Instrument_BLL();
 
         MyFrom from = new MyFrom(N25175_Instrument_DAL.TableName);
 
@@ -80,7 +80,7 @@ public class CYREREL_Admin_Instrument_Instrument_List : System.Web.UI.Page, IReq
         query.AddOrder(N25175_Instrument_DAL.i_index, true);
         query.AddOrder(N25175_Instrument_DAL.i_cdate);
         query.AddOrder(N25175_Instrument_DAL.i_id);
-        DataTable data = n12bll.PageingQuery(pageIndex, size, query, out count);
+        DataTable data = n25175bll.PageingQuery(pageIndex, size, query, out count);
 
 
 

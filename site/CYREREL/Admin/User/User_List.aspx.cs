@@ -111,7 +111,7 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
 	/// </summary>
 	private void DeleteNew()
 	{
-        var str = new JsonObject();
+        var jsonObj = new JsonObject();
 		//获取id
 		string deleteid = Request["deleteid"];
 		//创建Bll
@@ -119,16 +119,16 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
         DRAVORA.N25175_Bespeak_BLL bespeakbll = new DRAVORA.N25175_Bespeak_BLL();
         if (bespeakbll.isExist("b_uid", new Guid(deleteid))==true)
         {
-            str.Accumulate("state", 2);
-            str.Accumulate("message", "预约信息中存在关联用户，无法删除");
-            Response.Write(str);
+            jsonObj.Accumulate("state", 2);
+            jsonObj.Accumulate("message", "预约信息中存在关联用户，无法删除");
+            Response.Write(jsonObj);
             Response.End();
             return;
         }
 
         Bll.Delete(new string[] { deleteid });
-        str.Accumulate("state", 1);
-        Response.Write(str);
+        jsonObj.Accumulate("state", 1);
+        Response.Write(jsonObj);
         Response.End();
 	}
 
@@ -140,7 +140,7 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
 	/// </summary>
 	private void DeleteSelect()
 	{
-        var str = new JsonObject();
+        var jsonObj = new JsonObject();
 		//获取传到页面的参数字符串
 		string deletestr = Request["deleteselect"];
 		//根据分隔符进行分割成string数组
@@ -156,9 +156,9 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
             Bll.GetModel(new Guid (strlist[i]));
             if (bespeakbll.isExist("b_uid", new Guid(strlist[i])) == true)
              {
-                str.Accumulate("state", 2);
-                str.Accumulate("message", "预约信息中存在关联用户，无法删除");
-                Response.Write(str);
+                jsonObj.Accumulate("state", 2);
+                jsonObj.Accumulate("message", "预约信息中存在关联用户，无法删除");
+                Response.Write(jsonObj);
                 Response.End();
             }
         }
@@ -166,9 +166,9 @@ public class CYREREL_Admin_User_User_List : System.Web.UI.Page
 
         Bll.Delete(strlist);
 
-        str.Accumulate("state", 1);
+        jsonObj.Accumulate("state", 1);
         //拼接返回成功字符串
-        Response.Write(str);
+        Response.Write(jsonObj);
         Response.End();
 	}
 
