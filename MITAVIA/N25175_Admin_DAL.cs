@@ -11,7 +11,7 @@ namespace MITAVIA
     // 功能描述：数据访问类:N25175_Admin(管理员表/存储系统的管理员账号/包含全部的数据表字段)
     public class N25175_Admin_DAL : SqlPagingHandler
     {
-        #region Finish 获得数据列
+        #region 获得数据列
         public SqlParameter GetParam(string columnName, object value)
         {
             SqlParameter param = null;
@@ -113,7 +113,7 @@ namespace MITAVIA
         // 字段列
         public string[] columns = new string[] { a_user, a_pass, a_name, a_cdate, a_udate, a_islogin, a_note, a_isAdmin };
 
-        #region Finish 数据操作方法  新增记录  Add
+        #region 数据操作方法  新增记录  Add
         /// <summary>
         /// 功能描述：新增N25175_Admin(管理员表)表的一条记录
         /// </summary>
@@ -130,7 +130,7 @@ namespace MITAVIA
             return ExecuteNonQuery(tran, sql, ModelParams(model)) > 0;
         }
         #endregion
-        #region Finish 数据操作方法   修改记录  Update
+        #region 数据操作方法   修改记录  Update
         /// <summary>
         /// 功能描述：修改N25175_Admin(管理员表)表的一条记录
         /// </summary>
@@ -170,7 +170,7 @@ namespace MITAVIA
             return SQLServerHelper.ExecuteNonQuery(WebConnection.ConnectionString, CommandType.Text, sql, param);
         }
         #endregion
-        #region Finish 数据操作方法   删除记录  DeleteItem
+        #region 数据操作方法   删除记录  DeleteItem
         /// <summary>
         /// 功能描述：删除N25175_Admin(管理员表)表的一条记录
         /// </summary>
@@ -185,7 +185,7 @@ namespace MITAVIA
             return DeleteWhereData(string.Format("{0}=@{0}", a_id), tran, a_idParam(key)) > 0;
         }
         #endregion
-        #region Finish  批量删除数据  DeleteList
+        #region 批量删除数据  DeleteList
         /// <summary>
         /// 功能描述：在一个事务中批量删除N25175_Admin(管理员表)表的多条记录
         /// </summary>
@@ -212,13 +212,13 @@ namespace MITAVIA
             return result;
         }
         #endregion
-        #region Finish //有条件删除
+        #region //有条件删除
         public int DeleteWhereData(string where, SqlTransaction tran, params SqlParameter[] param)
         {
             return ExecuteNonQuery(tran, string.Format("delete from {0} where {1}", TableName, where), param);
         }
         #endregion
-        #region Finish 数据列表
+        #region 数据列表
         public DataTable GetWhereData(string where, params SqlParameter[] commandParameters)
         {
             return GetWhereData(null, where, String.Empty, commandParameters);
@@ -237,26 +237,26 @@ namespace MITAVIA
             return SQLServerHelper.DataTable(tran, CommandType.Text, strSql.ToString(), commandParameters);
         }
         #endregion
-        #region Finish 进行查询返回DataTable    PageingQuery
+        #region 进行查询返回DataTable    PageingQuery
         public DataTable PageingQuery(int pageindex, int pagesize, MyQuery query, out int count)
         {
             return FastPageInfo(WebConnection.ConnectionString, a_id, TableName, pageindex, pagesize, query, out count);
         }
         #endregion
-        #region Finish  CursorPageingQuery  游标分页
+        #region CursorPageingQuery  游标分页
         public DataTable CursorPageingQuery(string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
             return CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
         }
         #endregion
-        #region Finish 验证是否存在
+        #region 验证是否存在
         public bool isExist(string where, params SqlParameter[] param)
         {
             string strSql = String.Format("Select 1 Where Exists (Select 1 From {0} where {1})", TableName, where);
             return SQLServerHelper.ExecuteScalar(WebConnection.ConnectionString, CommandType.Text, strSql, param) != null;
         }
         #endregion
-        #region Finish QueryData 数据列表
+        #region QueryData 数据列表
         public DataTable QueryData(MyQuery query)
         {
             return SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, query.ToSql(), query.ToParameter().ToArray());

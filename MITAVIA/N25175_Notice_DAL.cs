@@ -12,7 +12,7 @@ namespace MITAVIA
     // 功能描述：数据访问类:N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)
     public  class N25175_Notice_DAL : SqlPagingHandler
     {
-        #region Finish 获得数据列
+        #region 获得数据列
         public SqlParameter GetParam(string columnName, object value)
         {
             SqlParameter param = null;
@@ -126,7 +126,7 @@ namespace MITAVIA
    ,n_udate// 修改时间 
         };
 
-         #region Finish 数据操作方法  新增记录  Add 
+         #region 数据操作方法  新增记录  Add 
         /// <summary>
         /// 功能描述：新增一条记录(不使用事务)
         /// </summary>
@@ -173,7 +173,7 @@ namespace MITAVIA
             return false;
         }
         #endregion
-        #region Finish 数据操作方法   修改记录  Update
+        #region 数据操作方法   修改记录  Update
 
         /// <summary>
         /// 功能描述：修改一条记录(不使用事务)
@@ -216,7 +216,7 @@ namespace MITAVIA
             return false;
         }
         #endregion
-        #region Finish 数据操作方法   删除记录  DeleteItem 
+        #region 数据操作方法   删除记录  DeleteItem 
         /// <summary>
         /// 功能描述：删除N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的一条记录
         /// </summary>
@@ -252,7 +252,7 @@ namespace MITAVIA
         }
         #endregion
 
-        #region Finish  批量删除数据  DeleteList
+        #region 批量删除数据  DeleteList
         /// <summary>
         /// 功能描述：批量删除N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的多条记录
         /// </summary>
@@ -282,7 +282,7 @@ namespace MITAVIA
         }
         #endregion
 
-        #region Finish //有条件删除
+        #region //有条件删除
         /// <summary>
         /// 功能描述：删除N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的多条记录
         /// </summary>
@@ -314,7 +314,7 @@ namespace MITAVIA
             return DeleteWhereData(where, null, param);
         }
         #endregion
-        #region Finish //查询单个值
+        #region //查询单个值
         public object ExecuteScalar(string sql, SqlTransaction tran, params SqlParameter[] commandParameters)
         {
             if (tran != null)
@@ -333,7 +333,7 @@ namespace MITAVIA
         }
         #endregion
 
-        #region Finish 数据列表
+        #region 数据列表
         /// <summary>
         /// 功能描述：返回N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的多条记录
         /// </summary>
@@ -369,7 +369,7 @@ namespace MITAVIA
         }
         #endregion
 
-        #region Finish 进行查询返回DataTable    PageingQuery
+        #region 进行查询返回DataTable    PageingQuery
         /// <summary>
         /// 功能描述：返回N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表分页查询
         /// </summary>
@@ -379,11 +379,10 @@ namespace MITAVIA
         /// <returns>成功则返回DataTable,失败返回null</returns>
         public DataTable PageingQuery(int pageindex, int pagesize, MyQuery query, out int count)
         {
-            DataTable dt = FastPageInfo(WebConnection.ConnectionString, n_id, TableName, pageindex, pagesize, query, out count);            
-            return dt;
+            return FastPageInfo(WebConnection.ConnectionString, n_id, TableName, pageindex, pagesize, query, out count);
         }
         #endregion
-        #region Finish  CursorPageingQuery  游标分页
+        #region CursorPageingQuery  游标分页
         /// <summary>
         /// 功能描述：返回N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)的数据分页
         /// </summary>
@@ -395,11 +394,10 @@ namespace MITAVIA
         /// <returns>返回DataTable 列表</returns>
         public DataTable CursorPageingQuery( string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
-            DataTable dt = CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out  recoredcount);
-            return dt;
+            return CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out  recoredcount);
         }
         #endregion
-        #region Finish 验证是否存在
+        #region 验证是否存在
         /// <summary>
         /// 功能描述：是否存在满足查询条件的N25175_Notice(公告表/存储当前的所有公告/包含全部的数据表字段)表的一条记录
         /// </summary>
@@ -417,7 +415,7 @@ namespace MITAVIA
             return false;
         }
         #endregion
-        #region Finish QueryData 数据列表
+        #region QueryData 数据列表
         /// <summary>
         /// 功能描述：获取 N 数据列表
         /// </summary>
@@ -430,7 +428,7 @@ namespace MITAVIA
         }
         #endregion
 
-        #region Finish QueryScalarData  返回查询结果单值
+        #region QueryScalarData  返回查询结果单值
         /// <summary>
         /// 功能描述：返回查询结果单值
         /// </summary>
@@ -454,9 +452,7 @@ namespace MITAVIA
             paramStart.Value = start;
             SqlParameter paramEnd = new SqlParameter("end", SqlDbType.DateTime);
             paramEnd.Value = end;
-            DataTable dt = SQLServerHelper.DataTable(WebConnection.ConnectionString,CommandType.Text,sql,paramStart,paramEnd);
-
-            return dt;
+            return SQLServerHelper.DataTable(WebConnection.ConnectionString,CommandType.Text,sql,paramStart,paramEnd);
         }
     }
 }
