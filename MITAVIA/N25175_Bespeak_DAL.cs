@@ -441,10 +441,10 @@ namespace MITAVIA
                     }
                     tran.Commit();
                 }
-                catch (Exception rar)
+                catch (Exception ex)
                 {
                     // A Rollback failure is swallowed so the first exception is the one rethrown;
-                    // "throw rar" resets that exception's stack trace to this line.
+                    // "throw ex" resets that exception's stack trace to this line.
                     try
                     {
                         tran.Rollback();
@@ -452,7 +452,7 @@ namespace MITAVIA
                     catch
                     {
                     }
-                    throw rar;
+                    throw ex;
                 }
             }
             // Number of rows actually deleted, which can be less than keys.Length; an empty keys
@@ -588,8 +588,7 @@ namespace MITAVIA
         {
             // Paging is keyed on b_id, so the sort order within pages rests on that key unless the
             // query template says otherwise.
-            var data = base.FastPageInfo(WebConnection.ConnectionString, b_id, TableName, pageindex, pagesize, query, out count);
-            return data;
+            return base.FastPageInfo(WebConnection.ConnectionString, b_id, TableName, pageindex, pagesize, query, out count);
         }
 
         /// <summary>
@@ -602,8 +601,7 @@ namespace MITAVIA
         /// <param name="recoredcount">数据总量</param>
         public DataTable CursorPageingQuery(string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
-            var data = base.CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
-            return data;
+            return base.CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
         }
 
 

@@ -353,16 +353,14 @@ namespace MITAVIA
         public DataTable PageingQuery(int pageindex, int pagesize, MyQuery query, out int count)
         {
             // Pages on i_id; count receives the total number of matching rows.
-            DataTable dt = FastPageInfo(WebConnection.ConnectionString, i_id, TableName, pageindex, pagesize, query, out count);
-            return dt;
+            return FastPageInfo(WebConnection.ConnectionString, i_id, TableName, pageindex, pagesize, query, out count);
         }
         /// <summary>
         /// 执行游标分页，
         /// </summary>
          public DataTable  CursorPageingQuery(string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
-            DataTable dt = CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
-            return dt;
+            return CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
         }
         /// <summary>
         /// 查询是否满足条件的行

@@ -412,14 +412,12 @@ t_udateParam(model.t_udate==DateTime.MinValue?Convert.DBNull:(DateTime?)model.t_
         {
             // Paging is keyed on t_id within this table. count receives the total number of
             // matching records.
-            DataTable dt= base.FastPageInfo(WebConnection.ConnectionString, t_id,TableName,pageindex,pagesize,query, out count);
-            return dt;
+            return base.FastPageInfo(WebConnection.ConnectionString, t_id,TableName,pageindex,pagesize,query, out count);
         }
 
         public DataTable CursorPageingQuery(string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
-            DataTable dt = base.CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount,out recoredcount);
-            return dt;
+            return base.CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount,out recoredcount);
         }
         /// <summary>
         /// 是否存在该记录
@@ -477,9 +475,9 @@ t_udateParam(model.t_udate==DateTime.MinValue?Convert.DBNull:(DateTime?)model.t_
             From  N25175_TheSampleRod where t_use =1 Order BY t_sort,t_index";
             SqlParameter endpara = new SqlParameter("@end", SqlDbType.DateTime);
             endpara.Value = endDate;
-            SqlParameter datepara = new SqlParameter("@start", SqlDbType.DateTime);
-            datepara.Value = startDate;
-            return SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, strsql, endpara, datepara);
+            SqlParameter startpara = new SqlParameter("@start", SqlDbType.DateTime);
+            startpara.Value = startDate;
+            return SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, strsql, endpara, startpara);
 
         }
         /// <summary>
@@ -501,9 +499,9 @@ t_udateParam(model.t_udate==DateTime.MinValue?Convert.DBNull:(DateTime?)model.t_
             tidpara.Value = tid;
             SqlParameter endpara = new SqlParameter("@end", SqlDbType.DateTime);
             endpara.Value = timeEnd;
-            SqlParameter datepara = new SqlParameter("@start", SqlDbType.DateTime);
-            datepara.Value = timeStart;
-            object isexists = SQLServerHelper.ExecuteScalar(tran, CommandType.Text, strsql, tidpara, endpara, datepara);
+            SqlParameter startpara = new SqlParameter("@start", SqlDbType.DateTime);
+            startpara.Value = timeStart;
+            object isexists = SQLServerHelper.ExecuteScalar(tran, CommandType.Text, strsql, tidpara, endpara, startpara);
             // Top 1 returns no row when nothing overlaps, and ExecuteScalar then yields null.
             // DBNull is also treated as "no overlap".
             if (isexists != null && isexists != Convert.DBNull)

@@ -395,8 +395,7 @@ namespace MITAVIA
 		public DataTable PageingQuery(int pageindex,int pagesize, MyQuery query, out int count)
 		{
             // te_id is given as the key column for the paged query.
-            var dt = FastPageInfo(WebConnection.ConnectionString, te_id, TableName, pageindex, pagesize, query, out count);
-			return dt;
+            return FastPageInfo(WebConnection.ConnectionString, te_id, TableName, pageindex, pagesize, query, out count);
         }
 
 		/// <summary>
@@ -404,8 +403,7 @@ namespace MITAVIA
 		/// </summary>
 		public DataTable CursorPageingQuery( string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
 		{
-            var dt = CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
-            return dt;
+            return CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
         }
 
 

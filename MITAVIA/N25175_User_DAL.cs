@@ -370,15 +370,13 @@ namespace MITAVIA
         #region fastPageInfo
         public DataTable PageingQuery(int pageindex, int pagesize, MyQuery query, out int count)
         {
-            DataTable dt = this.FastPageInfo(WebConnection.ConnectionString, u_id, TableName, pageindex, pagesize, query, out count);
-            return dt;
+            return this.FastPageInfo(WebConnection.ConnectionString, u_id, TableName, pageindex, pagesize, query, out count);
         }
         #endregion
         #region cursorPageInfo
         public DataTable CursorPageingQuery(string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
-            DataTable dt = this.CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
-            return dt;
+            return this.CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
         }
         #endregion
 
@@ -413,8 +411,7 @@ namespace MITAVIA
         public DataTable FillOption()
         {
             string sql = string.Format("Select u_id,u_name From {0} Order by u_name ",TableName);
-            DataTable dt = SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, sql);
-            return dt;
+            return SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, sql);
         }
         public DataRow Login(string username, string password)
         {
@@ -429,8 +426,7 @@ namespace MITAVIA
         public DataTable GetAllUserEmial()
         {
             string sql = string.Format("Select u_email From {0} where u_islogin =1 ", TableName);
-            DataTable dt = SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, sql);
-            return dt;
+            return SQLServerHelper.DataTable(WebConnection.ConnectionString, CommandType.Text, sql);
         }
         #endregion
     }

@@ -470,8 +470,7 @@ namespace MITAVIA
         public DataTable PageingQuery(int pageindex, int pagesize, MyQuery query, out int count)
         {
             // Paging is keyed on ui_id, so the page boundaries follow the primary key.
-            DataTable dt = FastPageInfo(WebConnection.ConnectionString, ui_id, TableName, pageindex, pagesize, query, out count);
-            return dt;
+            return FastPageInfo(WebConnection.ConnectionString, ui_id, TableName, pageindex, pagesize, query, out count);
         }
 
 
@@ -489,8 +488,7 @@ namespace MITAVIA
         {
             // execSql is run as given, and pageCount and recoredcount are filled by the base
             // class.
-            DataTable dt = CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
-            return dt;
+            return CursorPageInfo(WebConnection.ConnectionString, execSql, pageindex, pagesize, out pageCount, out recoredcount);
         }
 
         #endregion
@@ -542,8 +540,7 @@ namespace MITAVIA
             string sql = string.Format("Delete From {0} where ui_uid=@ui_uid", TableName);
             // This always runs on the transaction's connection, unlike the other methods that fall
             // back to the connection string when tran is null.
-            int count= DravaLor.SQLServerHelper.ExecuteNonQuery(tran, System.Data.CommandType.Text, sql, ui_uidParam(uid));
-            return count;
+            return DravaLor.SQLServerHelper.ExecuteNonQuery(tran, System.Data.CommandType.Text, sql, ui_uidParam(uid));
         }
 
         public DataTable GetUserInstrument(Guid uid)

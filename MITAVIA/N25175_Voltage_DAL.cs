@@ -499,10 +499,8 @@ namespace MITAVIA
         {
             // Paging is keyed and ordered by v_id through the base class, and the total row count
             // comes back in count.
-            var dt = base.FastPageInfo(WebConnection.ConnectionString,
+            return base.FastPageInfo(WebConnection.ConnectionString,
                    v_id, TableName, pageindex, pagesize, query, out count);
-
-            return dt;
         }
 
 
@@ -511,10 +509,8 @@ namespace MITAVIA
         /// </summary>
         public DataTable CursorPageingQuery(string execSql, int pageindex, int pagesize, out int pageCount, out int recoredcount)
         {
-            var dt = base.CursorPageInfo(WebConnection.ConnectionString,
+            return base.CursorPageInfo(WebConnection.ConnectionString,
                    execSql, pageindex, pagesize, out pageCount, out recoredcount);
-
-            return dt;
         }
         #endregion
 
