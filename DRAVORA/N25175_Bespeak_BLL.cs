@@ -17,7 +17,7 @@ namespace DRAVORA
 	{
 		/// <summary>
 		/// Daily cap of 360 minutes (6 * 60) for one user's bookings, used only by the admin insert
-		/// path when isstestate is true.
+		/// path when isStaedate is true.
 		/// </summary>
 		private static int CurrentDayBespeakMaxMinute = 6 * 60;
 		private readonly N25175_Bespeak_DAL service = new N25175_Bespeak_DAL();
@@ -252,10 +252,10 @@ namespace DRAVORA
 		#region 添加预约(管理员插入不判用户是否可预约)
 		/// <summary>
 		/// Admin entry point: the per-instrument permission, the weekly quota and the sample holder
-		/// check are not run here, and the date window and daily cap apply only when isstestate is
+		/// check are not run here, and the date window and daily cap apply only when isStaedate is
 		/// true.
 		/// </summary>
-		public string Add(Guid iid, Guid uid, DateTime timeStart, DateTime timeEnd, string note, string testContent, string testNumber, bool isstestate)
+		public string Add(Guid iid, Guid uid, DateTime timeStart, DateTime timeEnd, string note, string testContent, string testNumber, bool isStaedate)
 		{
 			using (SqlConnection conn = new SqlConnection(WebConnection.ConnectionString))
 			{
@@ -277,14 +277,14 @@ namespace DRAVORA
 						#region 检查预约日期是否可预约
 						//载入预最小近日期
 						DateTime bespeakDayMin = Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd 00:00:00"));
-						// The lower bound is checked whatever isstestate is, so even an admin
+						// The lower bound is checked whatever isStaedate is, so even an admin
 						// cannot book a day before today.
 						if (timeCurrent.CompareTo(bespeakDayMin) < 0)
 						{
 							tran.Rollback();
 							return string.Format("错误：当前预约日期{0}，小于最小日期{1}！", timeCurrent.ToString("yyyy年MM月dd日"), bespeakDayMin.ToString("yyyy年MM月dd日"));
 						}
-						if (isstestate)
+						if (isStaedate)
 						{
 							//载入仪器可预约最大日期
 							DateTime bespeakDayMax = DateTime.Now.AddDays(instrumentModel.i_staedate);
@@ -297,7 +297,7 @@ namespace DRAVORA
 						#endregion
 
 						#region 如果是提前预约检查当天预约合法性
-						if (isstestate)
+						if (isStaedate)
 						{
 							//目标天用户预约的时长
 							int currentDayBespeakMinute = GetUserCurrentDayBespeakMinuteCount(uid, timeCurrent, tran);
@@ -309,7 +309,6 @@ namespace DRAVORA
 							usebesTime = Convert.ToInt32(curBespeakTimeSpan.TotalMinutes);
 
 							//检查用户每天的预约，预约时间不能超过CurrentDayBespeakMaxMinute=6小时
-							int surplusbesTime = CurrentDayBespeakMaxMinute - currentDayBespeakMinute;
 							// Booking exactly up to 360 minutes is allowed; only a total above it
 							// is refused, and the message gives the excess, e.g. 300 already plus
 							// 90 new gives 30.
@@ -406,10 +405,10 @@ namespace DRAVORA
 						weekNum = weekNum == 0 ? 7 : weekNum;
 						// Days back to Monday and forward to Sunday, e.g. on a Wednesday (3) this
 						// gives -2 and +4.
-						int weekBigen = -1 * (weekNum - 1);
+						int weekBegin = -1 * (weekNum - 1);
 						int weekEnd = 7 - weekNum;
 
-						DateTime monday = Convert.ToDateTime(DateTime.Now.AddDays(weekBigen).ToString("yyyy-MM-dd 00:00:00"));
+						DateTime monday = Convert.ToDateTime(DateTime.Now.AddDays(weekBegin).ToString("yyyy-MM-dd 00:00:00"));
 						// Sunday's bound is 23:59:59, so a booking starting in the last second of
 						// the week falls outside it; the week is the current one, not the week of
 						// the booking.
@@ -443,16 +442,16 @@ namespace DRAVORA
 							N25175_Instrument_Model instrumentModel = instrumentBLL.GetModel(iid, tran);
 
 							//预约天
-							DateTime fitstDay = DateTime.Now.AddDays(instrumentModel.i_staedate);
+							DateTime lastDay = DateTime.Now.AddDays(instrumentModel.i_staedate);
 							// As in the admin path, the day comes from the end time and is
 							// compared with a bound that keeps the current clock time.
 							DateTime day = Convert.ToDateTime(timeEnd.ToString("yyyy-MM-dd 00:00:00"));
 
 							//检查预约天是否合法
-							if (day.CompareTo(fitstDay) > 0)
+							if (day.CompareTo(lastDay) > 0)
 							{
 								tran.Rollback();
-								return string.Format("错误：当前预约日期{0}，只能提前预约到{1}！", day.ToString("yyyy年MM月dd日"), fitstDay.ToString("yyyy年MM月dd日"));
+								return string.Format("错误：当前预约日期{0}，只能提前预约到{1}！", day.ToString("yyyy年MM月dd日"), lastDay.ToString("yyyy年MM月dd日"));
 							}
 
 							//预约天小忌今天
@@ -574,8 +573,6 @@ namespace DRAVORA
 
 		public void UserEmailMsg(string msg)
 		{
-			// This local copy is never read; the send call below creates the config again for each
-			// value.
 			SmtpSetting setting = SmtpConfig.Create().SmtpSetting;
 			N25175_User_BLL userbll = new N25175_User_BLL();
 			DataTable dtUserEmail = userbll.GetAllUserEmial();
@@ -586,8 +583,8 @@ namespace DRAVORA
 				// the rest of the loop.
 				if (userEmail != string.Empty)
 				{
-					MailSender.Send(SmtpConfig.Create().SmtpSetting.Server,
-									  SmtpConfig.Create().SmtpSetting.Sender,
+					MailSender.Send(setting.Server,
+									  setting.Sender,
 									  userEmail,
 									  string.Format("仪器预约系统 {0}", DateTime.Now)
 									  , msg, true, Encoding.Default, true);
