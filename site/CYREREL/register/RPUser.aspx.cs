@@ -19,8 +19,8 @@ public partial class CYREREL_register_RPUser : System.Web.UI.Page
     {
         string userName = PageValidate.InputText(txtt_user.Text, 50);
         string Pass = PageValidate.InputText(txtt_pass.Text, 100);
-        N25175_Admin_BLL addnotice = new N25175_Admin_BLL();
-        if (addnotice.UpdateUserOfPass(userName,Pass))
+        N25175_Admin_BLL bll = new N25175_Admin_BLL();
+        if (bll.UpdateUserOfPass(userName,Pass))
         {
             Server.Transfer("RPComplete.aspx",true);
         }

@@ -46,8 +46,8 @@ public class CYREREL_Admin_Instrument_Instrument_Edit : System.Web.UI.Page, IReq
             {
                 this.ViewState["key"] = Request["id"].ToString();
 
-                N25175_Instrument_BLL n12bll = new N25175_Instrument_BLL();
-                ZenraTro.N25175_Instrument_Model model = n12bll.GetModel(new Guid(this.ViewState["key"].ToString()));
+                N25175_Instrument_BLL n25175bll = new N25175_Instrument_BLL();
+                ZenraTro.N25175_Instrument_Model model = n25175bll.GetModel(new Guid(this.ViewState["key"].ToString()));
 
                 this.txtname.Text = model.i_name != null ? model.i_name.ToString() : string.Empty;
                 this.ckuse.Checked = model.i_use;
